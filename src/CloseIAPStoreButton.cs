@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class CloseIAPStoreButton : MonoBehaviour {
+
+    // Use this for initialization
+    void Start () {
+	}
+    void OnClick () {
+        Destroy(GameObject.FindGameObjectWithTag("IAPStore"));
+    }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class CreateMultiPlayerMGR : MonoBehaviour  {
+    public GameObject multiplayerMGR;
+
+    void Start () {
+        if(MultiplayerMGR.instance != null) {
+            Destroy(MultiplayerMGR.instance);
+        }
+        Instantiate(multiplayerMGR);
+    }
+}

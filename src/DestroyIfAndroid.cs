@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class DestroyIfAndroid : MonoBehaviour {
+    void Awake () {
+        Destroy(gameObject);
+    }
+
+}

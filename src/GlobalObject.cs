@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class GlobalObject : MonoBehaviour  {
+
+    void Awake () {
+        DontDestroyOnLoad(gameObject);
+    }
+}

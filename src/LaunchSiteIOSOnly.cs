@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class LaunchSiteIOSOnly : MonoBehaviour {
+
+	public string url;
+
+    void OnClick () {}
+}

@@ -1,0 +1,13 @@
+/*
+ * Defines two dialog modes, one for a web view and one for app-switch sharing.
+ */
+using UnityEngine;
+
+namespace NativeDialogModes
+{
+    public enum eModes
+    {
+        WEBVIEW_DIALOG_MODE,
+        FAST_APP_SWITCH_SHARE_DIALOG,
+    };
+}

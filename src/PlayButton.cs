@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class PlayButton : MonoBehaviour {
+
+	private void OnClick() {
+		MultiplayerMGR.instance.sendLoadLevel();
+	}
+}

@@ -1,0 +1,22 @@
+using UnityEngine;
+using UnityEngine.SocialPlatforms;
+using Facebook;
+using FbPhotonStuff;
+using com.facebook.prebuilt.profilePic.scripts.infrastructure;
+
+
+
+public class PlayerCreator : MonoBehaviour {
+
+	public GameObject player;
+	
+	void Start () {
+		if(MultiplayerMGR.instance.inGame && MultiplayerMGR.instance.mode == 1) {
+			Debug.Log("Instantiating player mode 1");
+			GameObject ftw = PhotonNetwork.Instantiate("player", player.transform.position, player.transform.rotation, 0);
+		} else {
+			Debug.Log("Instantiating player");
+			GameObject ftw = (GameObject)Instantiate(player, player.transform.position, player.transform.rotation);
+		}
+	}
+}

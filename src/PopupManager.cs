@@ -1,0 +1,18 @@
+/*
+ * A component whose Start and Update do nothing.
+ */
+using UnityEngine;
+
+public class PopupManager : MonoBehaviour
+{
+
+	void Start ()
+	{
+		
+	}
+
+	void Update ()
+	{
+		
+	}
+}

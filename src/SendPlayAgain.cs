@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class SendPlayAgain : MonoBehaviour {
+
+	private void OnClick() {
+		MultiplayerMGR.instance.sendPlayAgain();
+	}
+}

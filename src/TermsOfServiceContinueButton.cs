@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class TermsOfServiceContinueButton : MonoBehaviour {
+    private void OnClick() {
+        NGUITools.SetActive(transform.parent.gameObject, false);
+    }
+}

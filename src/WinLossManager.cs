@@ -1,0 +1,122 @@
+using UnityEngine;
+using System.Collections;
+
+public class WinLossManager : MonoBehaviour {
+
+	public static WinLossManager instance;
+
+	void Awake() {
+		instance = this;
+	}
+
+	void Start() {
+		CheckSavedSync();
+	}
+
+	public void CheckSavedSync() {
+		if(PlayerPrefs.GetInt("IsLatestVersion",0) == 0){
+			SavedDataSync();
+		}else{
+			SyncRecord();
+		}        
+	}
+
+	public void SavedDataSync() {
+		if (MultiplayerMGR.HasInternet()) {
+			string username = PlayerPrefs.GetString("username", string.Empty);
+			if ( username != string.Empty) {
+                PlayerPrefs.SetInt("IsLatestVersion", 1);
+
+				string url = LoginManager.baseURL + "sync-scores.php";
+
+				WWWForm theForm = new WWWForm();
+				theForm.AddField("username",username);
+
+                // Scores
+                theForm.AddField("ranked_wins", PlayerPrefs.GetInt("ranked_wins", 0));
+                theForm.AddField("ranked_losses", PlayerPrefs.GetInt("ranked_losses", 0));
+
+                theForm.AddField("multi_tc_wins", PlayerPrefs.GetInt("multi_tc_wins", 0));
+                theForm.AddField("multi_tc_losses", PlayerPrefs.GetInt("multi_tc_losses", 0));
+
+                theForm.AddField("multi_classic_wins", PlayerPrefs.GetInt("multi_classic_wins", 0));
+                theForm.AddField("multi_classic_losses", PlayerPrefs.GetInt("multi_classic_losses", 0));
+				StartCoroutine( DoSync(url,theForm) );
+			}
+		}
+	}
+
+    void SyncRecord() {
+		if (MultiplayerMGR.HasInternet()) {
+			string username = PlayerPrefs.GetString("username", string.Empty);
+			if ( username != string.Empty) {
+				string url = LoginManager.baseURL + "sync-scores.php";
+
+				WWWForm theForm = new WWWForm();
+				theForm.AddField("username",username);
+                theForm.AddField(PlayerPrefs.GetString("scoreToSync", "none"), 1);
+
+				StartCoroutine( DoSync(url,theForm) );
+			}
+		}
+    }
+
+	IEnumerator DoSync(string url, WWWForm form){	
+		WWW w = new WWW(url, form);
+		yield return w;
+		if(w != null){
+			if (w.error != null) {
+				Debug.Log("Error Syncing Scores" + w.error);
+			}
+			else {
+				PlayerPrefs.SetString("scoreToSync", "none");
+				Hashtable scoreData = w.text.hashtableFromJson();
+				if (scoreData != null && scoreData.ContainsKey("ranked_wins")) {
+					PlayerPrefs.SetInt("ranked_wins", int.Parse( (string)scoreData["ranked_wins"] ) );
+					PlayerPrefs.SetInt("ranked_losses", int.Parse((string)scoreData["ranked_losses"] ) );
+					PlayerPrefs.SetInt("multi_tc_wins", int.Parse((string)scoreData["multi_tc_wins"] ) );
+					PlayerPrefs.SetInt("multi_tc_losses", int.Parse((string)scoreData["multi_tc_losses"] ) );
+					PlayerPrefs.SetInt("multi_classic_wins", int.Parse((string)scoreData["multi_classic_wins"] ) );
+					PlayerPrefs.SetInt("multi_classic_losses", int.Parse((string)scoreData["multi_classic_losses"] ) );
+
+					PlayerPrefs.Save();
+				}
+			}
+		}
+	}
+
+    public void RecordScore(string scorekey) {
+        PlayerPrefs.SetString("scoreToSync", scorekey);
+        PlayerPrefs.Save();
+
+        SyncRecord();
+    }
+
+	public void AddWin(){
+        RecordScore("multi_classic_wins");
+    }
+
+	public void AddLoss(){
+        RecordScore("multi_classic_losses");
+	}
+
+	public void AddTCWin(){
+        RecordScore("multi_tc_wins");
+	}
+
+	public void AddTCLoss(){
+        RecordScore("multi_tc_losses");
+	}
+
+	public void AddRankedWin(){
+        RecordScore("ranked_wins");
+	}
+	
+	public void AddRankedLoss(){
+        RecordScore("ranked_losses");
+	}
+
+    public void CheckGames() {
+        RecordScore("ranked_losses");
+    }
+}

@@ -5,6 +5,8 @@ using System.Collections.Generic;
 using System.Linq;
 public class MultiplayerMGR : Photon.MonoBehaviour
 {
+	public const int NETWORK = 1;
+
 	public bool initiatedDisconnect = false;
 	
 	public int mode = 0;

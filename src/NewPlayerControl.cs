@@ -3,10 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
 using Facebook;
-using FbPhotonStuff;
-using com.facebook.prebuilt.profilePic.scripts.infrastructure;
 
 public class NewPlayerControl : MonoBehaviour {
 	public GameObject model;

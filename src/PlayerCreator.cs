@@ -1,8 +1,5 @@
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
 using Facebook;
-using FbPhotonStuff;
-using com.facebook.prebuilt.profilePic.scripts.infrastructure;
 
 
 

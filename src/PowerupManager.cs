@@ -1,13 +1,6 @@
 using UnityEngine;
 using System.Collections;
 
-public enum PowerupType
-{
-	TimeReset,
-	GongerVision,
-	WindStomper
-}
-
 public class PowerupManager : Singleton<PowerupManager> 
 {
 	public bool	waitingToDeductGongerVision = false;

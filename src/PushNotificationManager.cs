@@ -8,7 +8,7 @@ public class PushNotificationManager : MonoBehaviour
 	// Use this for initialization
 	private void Start()
 	{
-
+		LoadRealString();
 	}
 	
 	public void LoadRealString()
@@ -44,5 +44,7 @@ public class PushNotificationManager : MonoBehaviour
 	
 	public static void ScheduleNotification()
 	{
+		string message = PlayerPrefs.GetString("local_push_message");
+		Prime31.EtceteraAndroid.scheduleNotification(86400, "Come back and play!", message, message, "");
 	}
 }

@@ -35,11 +35,13 @@ namespace UnityEngine
 		public static void SetKey(KeyCode key, bool held) { Input.SetKey(key, held); }
 		/// <summary>Sets a collider's box (a mesh collider is its mesh's bounding box here).</summary>
 		public static void SetBounds(Collider c, Vector3 center, Vector3 size) { c.boxCenter = center; c.boxSize = size; }
+		/// <summary>Every object in the scene, active or not (the host's look-ups).</summary>
+		public static GameObject[] Objects { get { return Engine.objects.ToArray(); } }
 		public static bool LevelLoadPending { get { return Engine.pendingLevel != null; } }
 		/// <summary>Empties the world, resources and time (tests start from here).</summary>
 		public static void Reset()
 		{
-			foreach (GameObject go in Engine.objects.ToArray()) go.destroyed = true;
+			foreach (GameObject go in Engine.objects.ToArray()) { go.destroyed = true; foreach (Component c in go.comps) c.destroyed = true; }
 			Engine.objects.Clear();
 			Engine.destroys.Clear();
 			Engine.pendingLevel = null;
@@ -69,14 +71,16 @@ namespace UnityEngine
 			return null;
 		}
 
-		internal static MethodInfo FindMethod(Type type, string name)
+		/// <summary>The most-derived method of that name, any access level; with a value, one taking a parameter first.</summary>
+		internal static MethodInfo FindMethod(Type type, string name, bool withValue = false)
 		{
-			string key = type.FullName + ":" + name;
+			string key = type.FullName + ":" + name + withValue;
 			MethodInfo m;
 			if (methods.TryGetValue(key, out m)) return m;
 			for (Type t = type; t != null && m == null; t = t.BaseType)
 				m = t.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-					.Where(x => x.Name == name && x.GetParameters().Length <= 1).OrderBy(x => x.GetParameters().Length).FirstOrDefault();
+					.Where(x => x.Name == name && x.GetParameters().Length <= 1)
+					.OrderBy(x => x.GetParameters().Length == (withValue ? 1 : 0) ? 0 : 1).FirstOrDefault();
 			methods[key] = m;
 			return m;
 		}
@@ -84,7 +88,7 @@ namespace UnityEngine
 		/// <summary>Sends a message to one component; a coroutine method is started. Exceptions are logged, as Unity does.</summary>
 		internal static bool Send(Component c, string name, object value, bool hasValue)
 		{
-			MethodInfo m = FindMethod(c.GetType(), name);
+			MethodInfo m = FindMethod(c.GetType(), name, hasValue);
 			if (m == null) return false;
 			ParameterInfo[] ps = m.GetParameters();
 			if (ps.Length == 1 && hasValue && value == null && ps[0].ParameterType.IsValueType) value = Activator.CreateInstance(ps[0].ParameterType);

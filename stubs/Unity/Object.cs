@@ -61,7 +61,9 @@ namespace UnityEngine
 				if (type.IsInstanceOfType(go)) list.Add(go);
 				foreach (Component c in go.comps) if (type.IsInstanceOfType(c)) list.Add(c);
 			}
-			return list.ToArray();
+			var found = (Object[])Array.CreateInstance(type, list.Count); // typed, as Unity's (callers cast with 'as T[]')
+			list.CopyTo(found);
+			return found;
 		}
 		public static Object FindObjectOfType(Type type) { return FindObjectsOfType(type).FirstOrDefault(); }
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
@@ -270,7 +272,7 @@ namespace UnityEngine
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
 		public Coroutine StartCoroutine(string methodName, object value)
 		{
-			MethodInfo m = Engine.FindMethod(GetType(), methodName);
+			MethodInfo m = Engine.FindMethod(GetType(), methodName, value != null);
 			object[] args = m.GetParameters().Length == 0 ? null : new[] { value };
 			return Engine.StartCoroutine(this, (IEnumerator)m.Invoke(this, args), methodName);
 		}

@@ -29,8 +29,15 @@ public class RoomInfo
 	public bool visible { get; set; } = true;
 }
 
-/// <summary>The room this client is in.</summary>
-public class Room : RoomInfo { }
+/// <summary>The room this client is in; setting maxPlayers sets it on the relay too.</summary>
+public class Room : RoomInfo
+{
+	public new int maxPlayers
+	{
+		get { return base.maxPlayers; }
+		set { base.maxPlayers = value; PhotonNetwork.Send(new System.Text.Json.Nodes.JsonObject { ["t"] = "max", ["max"] = value }); }
+	}
+}
 
 public class RoomOptions
 {

@@ -1,9 +1,10 @@
 // The host's scene builder: scenes, prefabs and blank art are data (Scenes/*.txt), read here into objects.
 //
-// A file holds sections. "scene NAME" and "prefab PATH" start one; "art sound|texture PATH..." registers blank art.
+// A file holds sections. "scene NAME..." and "prefab PATH" start one (sections of one name, in several files, join;
+// "scene A B" adds the lines to both scenes); "art sound|texture PATH..." registers blank art.
 // Inside a section, an unindented line makes an object: PATH [#tag] [layer=N] [off] [pos=x,y,z] [rot=x,y,z] [scale=x,y,z];
 // an indented line adds a component to it: Type [member=value ...]. Values: numbers, true/false, enum names,
-// x,y,z vectors, r,g,b[,a] colours, "quoted text", @path (an object of this section, or of the scene by name),
+// x,y,z vectors, r,g,b[,a] colours, a material by its name, "quoted text", @path (an object of this section, or of the scene by name),
 // $path (a registered resource), a|b|c arrays. Animation takes states=name:length[:Loop]|..., a collider bounds=cx,cy,cz,sx,sy,sz.
 using System;
 using System.Collections;
@@ -27,15 +28,17 @@ public static class Builder
 	public static void Load(string dir)
 	{
 		sections.Clear();
-		List<string> current = null;
+		List<List<string>> current = null;
 		foreach (string file in Directory.GetFiles(dir, "*.txt").OrderBy(f => f, StringComparer.Ordinal))
 			foreach (string raw in File.ReadAllLines(file))
 			{
 				string line = raw.TrimEnd();
 				if (line.Trim().Length == 0 || line.TrimStart().StartsWith("//")) continue;
-				if (line.StartsWith("scene ") || line.StartsWith("prefab ")) sections[line] = current = new List<string>();
+				if (line.StartsWith("scene ") || line.StartsWith("prefab "))
+					current = (line.StartsWith("scene ") ? line.Substring(6).Split(' ').Select(n => "scene " + n) : new[] { line })
+						.Select(k => sections.TryGetValue(k, out List<string> l) ? l : sections[k] = new List<string>()).ToList();
 				else if (line.StartsWith("art ")) Art(Tokens(line));
-				else current.Add(line);
+				else current.ForEach(l => l.Add(line));
 			}
 		foreach (string key in sections.Keys.Where(k => k.StartsWith("prefab ")).ToArray())
 		{
@@ -178,6 +181,7 @@ public static class Builder
 		if (type == typeof(Quaternion)) return Quaternion.Euler(n[0], n[1], n[2]);
 		if (type == typeof(Color)) return new Color(n[0], n[1], n[2], n.Length > 3 ? n[3] : 1f);
 		if (v == "null") return null;
+		if (type == typeof(Material)) return new Material((Shader)null) { name = v };
 		UnityEngine.Object o;
 		if (v[0] == '$') o = Resources.Load(v.Substring(1));
 		else

@@ -22,6 +22,8 @@ public class MenuJobsTests : GameTest
 
 	string Run(params string[] commands) { return string.Join("\n", commands.Select(c => host.Execute(c))); }
 
+	void NoErrors() { Assert.DoesNotContain("[error]", output.ToString()); }
+
 	static GameObject Find(string name) { return Host.Find(name); }
 	static string Text(string name) { return Find(name).GetComponentInChildren<UILabel>().text; }
 	static string Sprite(string name) { return Find(name).GetComponentInChildren<UISprite>().spriteName; }
@@ -56,6 +58,7 @@ public class MenuJobsTests : GameTest
 		Run("wait 1");
 		Assert.Equal("MainMenu", Application.loadedLevelName);
 		Assert.NotNull(Find("Challenge"));
+		NoErrors();
 	}
 
 	[Fact]
@@ -78,6 +81,7 @@ public class MenuJobsTests : GameTest
 		Assert.Contains("clicked", Run("click Pro Level 1"));
 		Assert.Contains("Not enough coins, opening IAP Store", output.ToString());
 		Assert.True(Find("IAPStore(Clone)").activeInHierarchy);
+		NoErrors();
 		Run("click CloseButton", "click Level 1", "wait 2");
 		Assert.Equal("Level1", Redirect.level);
 		Assert.Equal("Redirect", Application.loadedLevelName);
@@ -109,6 +113,48 @@ public class MenuJobsTests : GameTest
 		SoundManager.instance.Play("goal");
 		Assert.DoesNotContain("[sound]", output.ToString());
 		Assert.EndsWith("|1", NewPlayerControl.CharacterCode());
+		NoErrors();
+	}
+
+	[Fact]
+	public void Job10_ClothingStoreBuysAfterAlertAndRebuildsCharacter()
+	{
+		Start("FirstRun=i:1", "credit=i:500");
+		Run("wait 2", "click Store", "wait 3");
+		NewPlayerControl player = GameObject.FindGameObjectWithTag("Player").GetComponent<NewPlayerControl>();
+		Assert.Equal("player_male_tshirt(Clone)", player.model.name);
+		Assert.Equal("tab_shirt_active", Sprite("ShirtTab"));
+		Assert.False(Find("PantsGrid").activeInHierarchy);
+		Assert.Equal("200 C", Text("TshirtDangler"));
+		Assert.Equal("tshirt_dangler_locked", Sprite("TshirtDangler"));
+		Assert.Equal("500 Coins", Text("CreditLabel"));
+
+		Run("click HatTab");
+		Assert.True(Find("HatGrid").activeInHierarchy);
+		Assert.False(Find("ShirtGrid").activeInHierarchy);
+		GameObject oldModel = player.model;
+		Run("click HatCowboy");
+		Assert.Contains("[alert] Purchase: Are you sure you'd like to buy this item? [Buy|Cancel]", output.ToString());
+		Run("alert Buy", "wait 2");
+		Assert.Equal(250, PlayerPrefs.GetInt("credit"));
+		Assert.Equal(3, PlayerPrefs.GetInt("player_hat"));
+		Assert.False(StoreManager.isLocked("player_hat-3"));
+		Assert.False(oldModel);
+		Assert.Equal("hat_cowboy(Clone)", player.hat.name);
+		Assert.Equal("NODE_HAT", player.hat.transform.parent.name);
+		Texture2D combined = (Texture2D)player.model.GetComponentInChildren<SkinnedMeshRenderer>().materials[0].mainTexture;
+		Assert.Equal(512, combined.width);
+		Assert.Equal("250 Coins", Text("CreditLabel"));
+
+		Run("click HatCap", "wait 2", "click Female", "wait 2");
+		Assert.Equal("hat_cap_hfip(Clone)", player.hat.name);
+		Assert.Equal("player_female_tshirt(Clone)", player.model.name);
+		Assert.Equal(250, PlayerPrefs.GetInt("credit"));
+
+		Quaternion facing = player.transform.rotation;
+		Run("key d 0.5");
+		Assert.NotEqual(facing, player.transform.rotation);
+		NoErrors();
 	}
 
 	[Fact]
@@ -128,6 +174,7 @@ public class MenuJobsTests : GameTest
 		Assert.Equal(400, PlayerPrefs.GetInt("credit"));
 		Run("click CloseButton");
 		Assert.Null(GameObject.FindGameObjectWithTag("PowerupStore"));
+		NoErrors();
 	}
 
 	[Fact]
@@ -147,6 +194,7 @@ public class MenuJobsTests : GameTest
 		Assert.Equal("3020", Text("IAPStore(Clone)/Balance"));
 		Run("click CloseButton");
 		Assert.Null(GameObject.FindGameObjectWithTag("IAPStore"));
+		NoErrors();
 	}
 
 	static void Raise(string eventName, GooglePurchase purchase)
@@ -184,5 +232,6 @@ public class MenuJobsTests : GameTest
 		Assert.Contains("Not Showing Message: You have left the game.", text);
 		Assert.Contains("[notification] in 86400 s: Come back and play!: Your stick misses you", text);
 		Run("alert Okay");
+		NoErrors();
 	}
 }

@@ -90,10 +90,14 @@ public class WebServer
 			}
 			string fields = string.Join(" ", f.AllKeys.Where(k => k != "message").Select(k => k + "=" + f[k]));
 			Console.WriteLine("[server] " + req.HttpMethod + " " + path + (fields == "" ? "" : " " + fields) + " -> " + note);
-			ctx.Response.ContentType = type;
-			ctx.Response.ContentLength64 = body.Length;
-			ctx.Response.OutputStream.Write(body, 0, body.Length);
-			ctx.Response.Close();
+			try
+			{
+				ctx.Response.ContentType = type;
+				ctx.Response.ContentLength64 = body.Length;
+				ctx.Response.OutputStream.Write(body, 0, body.Length);
+				ctx.Response.Close();
+			}
+			catch (Exception) { } // Stop closed the listener, or the caller left, during this answer
 		}
 	}
 

@@ -310,18 +310,14 @@ namespace UnityEngine
 					if ((object)go.transform.parentT == null && !go.keep) DestroyNow(go);
 			destroys.RemoveAll(d => d.Key.destroyed);
 			var kept = objects.ToArray();
-			if (!pendingAdditive)
-			{
-				Application.loadedLevelName = level;
-				Time.levelLoadTime = Time.time;
-			}
+			Application.loadedLevelName = level;
+			if (!pendingAdditive) Time.levelLoadTime = Time.time;
 			if (EngineHost.SceneBuilder != null) EngineHost.SceneBuilder(level);
 			int index = EngineHost.Scenes.IndexOf(level);
-			if (!pendingAdditive)
-				foreach (GameObject go in kept)
-					if (!go.destroyed && go.activeInHierarchy)
-						foreach (Component c in go.comps.ToArray())
-							if (c is MonoBehaviour && (c as Behaviour).enabled) Send(c, "OnLevelWasLoaded", index, true);
+			foreach (GameObject go in kept)
+				if (!go.destroyed && go.activeInHierarchy)
+					foreach (Component c in go.comps.ToArray())
+						if (c is MonoBehaviour && (c as Behaviour).enabled) Send(c, "OnLevelWasLoaded", index, true);
 		}
 	}
 

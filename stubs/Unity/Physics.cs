@@ -1,5 +1,6 @@
 // Stand-in for Unity's physics, done plainly: rigidbodies with gravity and drag, axis-aligned box colliders,
-// triggers (OnTriggerEnter once per entry), solid boxes that stop a body on the face it hit, and raycasts.
+// triggers (OnTriggerEnter once per entry), solid boxes that stop a body on the face it hit (with the default
+// material's friction), and raycasts.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -166,7 +167,11 @@ namespace UnityEngine
 			Vector3 min = a.Min(), max = a.Max();
 			bool fromBelow = (min[axis] + max[axis]) < (bmin[axis] + bmax[axis]);
 			p[axis] += fromBelow ? bmin[axis] - max[axis] : bmax[axis] - min[axis];
+			float stopped = Mathf.Abs(v[axis]);
 			v[axis] = 0f;
+			// Friction of Unity's default material (0.6): the speed along the face drops by 0.6 times the speed stopped.
+			float slide = v.magnitude;
+			if (slide > 0f) v *= Mathf.Max(0f, slide - 0.6f * stopped) / slide;
 			rb.transform.position = p;
 			rb.velocity = v;
 		}

@@ -25,6 +25,7 @@ public static class PhotonNetwork
 	static RoomInfo[] roomList = new RoomInfo[0];
 	static int lastViewSubId;
 	static TcpClient conn;
+	static int connectFrame = -9;
 	static StreamWriter writer;
 	static readonly ConcurrentQueue<Action> inbox = new ConcurrentQueue<Action>();
 
@@ -45,6 +46,7 @@ public static class PhotonNetwork
 			return false;
 		}
 		conn = c;
+		connectFrame = Time.frameCount;
 		writer = new StreamWriter(c.GetStream()) { AutoFlush = true };
 		new Thread(() => Receive(c)) { IsBackground = true }.Start();
 		Send(new JsonObject { ["t"] = "hello", ["name"] = player.name });
@@ -67,9 +69,11 @@ public static class PhotonNetwork
 		inbox.Enqueue(() => { if (conn == c) Disconnect(); });
 	}
 
+	// The cloud's answers never come in the frame that connected (a Start connects before that frame's dispatch).
 	static void Dispatch()
 	{
 		Action a;
+		if (Time.frameCount == connectFrame || Time.frameCount == connectFrame + 1) return;
 		while (!EngineHost.LevelLoadPending && inbox.TryDequeue(out a)) a();
 	}
 

@@ -21,6 +21,8 @@ public static class Builder
 	static readonly Dictionary<string, List<string>> sections = new Dictionary<string, List<string>>();
 	static readonly Assembly[] assemblies = { typeof(ScoreManager).Assembly, typeof(UILabel).Assembly, typeof(GameObject).Assembly };
 	static readonly CultureInfo inv = CultureInfo.InvariantCulture;
+	/// <summary>Objects the data gave a collider: NGUI clicks them only while it is there and enabled.</summary>
+	public static readonly HashSet<GameObject> WithCollider = new HashSet<GameObject>();
 
 	public static IEnumerable<string> Scenes { get { return sections.Keys.Where(k => k.StartsWith("scene ")).Select(k => k.Substring(6)); } }
 
@@ -40,7 +42,8 @@ public static class Builder
 				else if (line.StartsWith("art ")) Art(Tokens(line));
 				else current.ForEach(l => l.Add(line));
 			}
-		foreach (string key in sections.Keys.Where(k => k.StartsWith("prefab ")).ToArray())
+		// Prefabs that name other prefabs ($path) are built after the rest, whatever file joined them first.
+		foreach (string key in sections.Keys.Where(k => k.StartsWith("prefab ")).OrderBy(k => sections[k].Any(l => l.Contains("=$"))).ToArray())
 		{
 			GameObject root = Build(sections[key], true).First();
 			EngineHost.RegisterResource(key.Substring(7), root);
@@ -97,6 +100,7 @@ public static class Builder
 			if (type == null) throw new Exception("No component type " + t[0]);
 			Component c = go.GetComponent(type);
 			if (c == null || c.GetType() != type) c = go.AddComponent(type);
+			if (c is Collider) WithCollider.Add(go);
 			foreach (string assignment in t.Skip(1))
 			{
 				string[] kv = assignment.Split(new[] { '=' }, 2);

@@ -56,7 +56,8 @@ public class Host
 			case "click":
 				go = Find(arg);
 				if (go == null || !go.activeInHierarchy) return "no active " + arg;
-				if (go.GetComponent<Collider>() != null && !go.GetComponent<Collider>().enabled) return arg + " is disabled";
+				Collider collider = go.GetComponent<Collider>();
+				if (collider != null ? !collider.enabled : Builder.WithCollider.Contains(go)) return arg + " is disabled";
 				go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 				RunFrames(2);
 				return "clicked " + arg;

@@ -16,6 +16,7 @@ public class ConfirmConfig : MonoBehaviour {
 
 		NGUITools.SetActive(GameObject.Find("LevelConfig"), false);
 		UnPause.unpause();
-		StartCoroutine(LevelSettings.instance.reset());
+		// The menu (and this button) is off now: the level settings run the reset.
+		LevelSettings.instance.StartCoroutine(LevelSettings.instance.reset());
 	}
 }

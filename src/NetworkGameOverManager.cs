@@ -21,6 +21,7 @@ public class NetworkGameOverManager : MonoBehaviour
         coinsLabel = GameObject.Find("netGongCoins").GetComponent<UILabel>();
         opponentLabel = GameObject.Find("OppScore").GetComponent<UILabel>();
         displayed = false;
+        show = false;
         headerLabel.text = "Waiting...";
 		sent = false;
     }

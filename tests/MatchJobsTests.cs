@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -80,6 +81,25 @@ public sealed class MatchJobsTests : IDisposable
 			return this;
 		}
 
+		/// <summary>The line `show NAME` prints (the object, or "no NAME").</summary>
+		public string Show(string name)
+		{
+			Do("show " + name);
+			string head = name.Substring(name.LastIndexOf('/') + 1) + " ";
+			for (string line; ; ) if ((line = Expect(name.Substring(name.LastIndexOf('/') + 1))).StartsWith(head) || line == "no " + name) return line;
+		}
+
+		/// <summary>Shows NAME every 0.2 s of game time until it has text.</summary>
+		public string Until(string name, string text)
+		{
+			for (int i = 0; i < 200; i++, Sees("wait 0.2", "waited"))
+			{
+				string line = Show(name);
+				if (line.Contains(text)) return line;
+			}
+			throw new Exception(name + " never showed " + text);
+		}
+
 		public void Quit()
 		{
 			if (!process.HasExited) process.StandardInput.WriteLine("quit");
@@ -132,11 +152,93 @@ public sealed class MatchJobsTests : IDisposable
 		}
 	}
 
+	static float[] Pos(string shown)
+	{
+		string p = shown.Substring(shown.IndexOf("pos=(") + 5).TrimEnd(')');
+		return Array.ConvertAll(p.Split(", "), x => float.Parse(x, CultureInfo.InvariantCulture));
+	}
+
+	/// <summary>Swipes up from the stick at the net (easy control). The swipe's height h pushes the puck forward
+	/// h/16 and up 0.66 of that (at least 7), turned by the behind camera's 15 degree tilt; the puck lands and
+	/// slides on, so h picks the range. Its sideways part is 10 times the swipe's unit x, so x sets the line.</summary>
+	static void Shoot(Player p, bool miss, string sent)
+	{
+		float[] g = Pos(p.Show("Net")), k = Pos(p.Show("Puck"));
+		float dx = g[0] - k[0], dz = g[2] - k[2];
+		int h = dz < 12.5f ? 115 : dz < 17f ? 160 : dz < 24f ? 200 : 250;
+		float z = h / 16f, up = Math.Clamp(0.66f * z, 7f, 20f);
+		float nx = Math.Clamp((up * 0.2588f + z * 0.9659f) / 10f * dx / dz, -0.8f, 0.8f);
+		int x = (int)Math.Round(600 + nx * h / Math.Sqrt(1 - nx * nx) + (miss ? 150 : 0));
+		p.Sees("swipe 600 100 " + x + " " + (100 + h), sent, "swiped");
+	}
+
+	[Fact]
+	public void Job16_ClassicThenTimeChallengeChatPlayAgainAndLeave()
+	{
+		Player a = Enter("alice"), b = Enter("bob");
+		a.Sees("click PlayRandom", "[photon] OnCreatedRoom");
+		b.Sees("click PlayRandom", "[photon] OnJoinedRoom");
+		a.Expect("[photon] OnPhotonPlayerConnected");
+		// The host picks classic and Level1; the other sees it. Play loads the same goals on both.
+		a.Sees("click Classic", "getModeAndLevel").Sees("click Level1", "getModeAndLevel");
+		b.Expect("getModeAndLevel");
+		b.Expect("getModeAndLevel");
+		Assert.Contains("sprite=button_blank", b.Show("Classic"));
+		Assert.Contains("sprite=button_blank", b.Show("Level1"));
+		Assert.Contains("sprite=Previewimg_multiplayer_1", b.Show("Preview"));
+		a.Do("seed 6", "click PlayButton");
+		foreach (Player p in new[] { a, b }) p.Sees("wait 2", "getLoadLevel", "Instantiating player mode 1", "waited");
+		Assert.Equal(a.Show("Net"), b.Show("Net"));
+		// Chat both ways.
+		a.Sees("click ChatButton", "clicked").Do("type EntryLabel hi bob").Sees("click Chat/Send", "clicked");
+		b.Until("Chat/Lines", "alice: hi bob");
+		b.Sees("click ChatButton", "clicked").Do("type EntryLabel hi alice").Sees("click Chat/Send", "clicked");
+		a.Until("Chat/Lines", "bob: hi alice");
+		// Classic: turns alternate, each shot is replayed on the other side; bob misses once, alice gets 8 first.
+		Player[] shooters = { a, b };
+		for (int turn = 0; !a.Sees("wait 0.3", "waited").Show("NetworkGameOver").Contains("NetworkGameOver active"); turn++)
+		{
+			Assert.True(turn < 40, "no winner after 40 shots");
+			Player s = shooters[turn % 2], o = shooters[1 - turn % 2];
+			s.Until("TurnLabel", "Your Turn");
+			Shoot(s, turn == 1, "Sending networkShot");
+			o.Expect("Reset called from networkshot");
+			o.Until("TurnLabel", "Your Turn");
+		}
+		a.Until("netHeader", "You win!");
+		b.Until("netHeader", "You lose!");
+		Assert.Contains("\"8\"", a.Show("netEndScore"));
+		Assert.Contains("\"7\"", a.Show("OppScore"));
+		a.Sees("prefs", "multi_classic_wins=i:1", "ranked_wins=i:1");
+		b.Sees("prefs", "multi_classic_losses=i:1", "ranked_losses=i:1");
+		// Play again: a time challenge; alice scores once, the clocks run out, the scores are compared.
+		b.Sees("click PlayAgain", "sendPlayAgain");
+		a.Expect("getPlayAgain");
+		a.Sees("click PlayAgain", "sendPlayAgain");
+		a.Until("PlayButton", "PlayButton active");
+		a.Sees("click TimeChallenge", "getModeAndLevel");
+		b.Until("TimeChallenge", "sprite=button_blank");
+		a.Do("seed 6", "click PlayButton");
+		foreach (Player p in new[] { a, b }) p.Sees("wait 2", "getLoadLevel", "Instantiating player", "waited");
+		Shoot(a, false, "[sound] Sounds/Shoot");
+		b.Until("Highscore", "text=\"2");
+		a.Until("netHeader", "You win!");
+		b.Until("netHeader", "You lose!");
+		Assert.Equal(a.Show("netEndScore").Split('"')[1], b.Show("OppScore").Split('"')[1]);
+		a.Sees("prefs", "multi_tc_wins=i:1");
+		b.Sees("prefs", "multi_tc_losses=i:1");
+		// Alice quits: bob is told and goes back to the lobby.
+		a.Sees("click Quit", "clicked");
+		b.Expect("[alert] Multiplayer: Opponent has left the game.");
+		b.Until("StatusLabel", "PLAYER LOBBY");
+	}
+
 	[Fact]
 	public void Job17_InviteAFriendWhoSeesItAndJoins()
 	{
 		Player a = Enter("alice"), b = Enter("bob");
-		a.Sees("click Lobby/Friends", "clicked").Sees("click AllTab", "clicked").Do("type SearchBox bob");
+		a.Sees("click Lobby/Friends", "clicked").Until("RecentTab", "sprite=button_blank");
+		a.Sees("click AllTab", "clicked").Do("type SearchBox bob");
 		a.Sees("click SearchButton", "RESULT:[{\"username\":\"bob\"").Sees("wait 0.5", "waited");
 		a.Sees("click PlayerButton(Clone)/Player", "Inviting bob", "[photon] OnCreatedRoom").Sees("show StatusLabel", "Waiting for player...");
 		b.Sees("wait 6", "waited").Sees("show GameA/Name", "Name active text=\"alice W:0 L:0\"");

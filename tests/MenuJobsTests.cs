@@ -81,10 +81,12 @@ public class MenuJobsTests : GameTest
 		Assert.Contains("clicked", Run("click Pro Level 1"));
 		Assert.Contains("Not enough coins, opening IAP Store", output.ToString());
 		Assert.True(Find("IAPStore(Clone)").activeInHierarchy);
-		NoErrors();
-		Run("click CloseButton", "click Level 1", "wait 2");
+		Run("click CloseButton", "click Level 1", "wait 3");
 		Assert.Equal("Level1", Redirect.level);
-		Assert.Equal("Redirect", Application.loadedLevelName);
+		Assert.Equal("Level1", Application.loadedLevelName);
+		Assert.NotNull(Find("Puck"));
+		Assert.False(Find("LoadingPanel").activeInHierarchy);
+		NoErrors();
 	}
 
 	[Fact]
@@ -161,15 +163,18 @@ public class MenuJobsTests : GameTest
 	public void Job11_PowerupStoreBuysAfterConfirm()
 	{
 		Start("FirstRun=i:1", "credit=i:500");
-		Run("wait 2", "click Practice", "wait 2", "click PowerUps");
-		Assert.Equal("0", Text("TimeReset/CountLabel"));
-		Assert.Contains("[alert] Purchase: Are you sure you'd like to buy this item? [Buy|Cancel]", Run("click TimeReset") + output);
+		Run("wait 2", "click Challenge", "wait 2", "click Level 1", "wait 3", "click GetPowerups");
+		const string item = "PowerupStore(Clone)/Panel/TimeReset";
+		Assert.Equal("0", Text(item + "/CountLabel"));
+		Run("click " + item);
+		Assert.Contains("[alert] Purchase: Are you sure you'd like to buy this item? [Buy|Cancel]", output.ToString());
 		Run("alert Buy", "wait 1.5");
-		Assert.Equal("1", Text("TimeReset/CountLabel"));
+		Assert.Equal("1", Text(item + "/CountLabel"));
+		Assert.Equal("1", Text("Powerups/TimeReset/Count"));
 		Assert.Equal(1, PowerupManager.Instance.GetPowerupCount(PowerupType.TimeReset));
 		Assert.Equal(400, StoreManager.credit);
 		Assert.Equal("400", Text("Balance"));
-		Run("click WindStomper", "alert Cancel", "wait 1.5");
+		Run("click PowerupStore(Clone)/Panel/WindStomper", "alert Cancel", "wait 1.5");
 		Assert.Equal(0, PowerupManager.Instance.GetPowerupCount(PowerupType.WindStomper));
 		Assert.Equal(400, PlayerPrefs.GetInt("credit"));
 		Run("click CloseButton");

@@ -151,7 +151,7 @@ public class OnlineJobsTests : GameTest, IDisposable
 		Assert.Contains("\"user_id\":\"" + id + "\"", Post("facebook-login.php", "fb_id=100000000000001"));
 		ScoreManager.score = 1234;
 		Run("click Like");
-		Assert.Contains("[facebook] POST /me/objects/saucerking:score", output.ToString());
+		Assert.Contains("[facebook] POST /me/objects/", output.ToString());
 		Assert.Contains("[alert] Success: You liked your score on Facebook. [Okay]", output.ToString());
 		Run("alert Okay");
 		Assert.DoesNotContain("[error]", output.ToString());

@@ -140,7 +140,7 @@ namespace UnityEngine
 		public Color color = Color.white;
 		public Vector2 mainTextureOffset, mainTextureScale = Vector2.one;
 		public Material(Shader shader) { this.shader = shader; }
-		public Material(Material source) { shader = source.shader; mainTexture = source.mainTexture; color = source.color; name = source.name; }
+		public Material(Material source) { shader = source.shader; mainTexture = source.mainTexture; color = source.color; name = source.name; mainTextureOffset = source.mainTextureOffset; mainTextureScale = source.mainTextureScale; }
 		public void SetTextureOffset(string property, Vector2 offset) { mainTextureOffset = offset; }
 	}
 
@@ -148,10 +148,16 @@ namespace UnityEngine
 	{
 		[SerializeField] private bool enabledFlag = true;
 		[SerializeField] private Material[] mats = { new Material((Shader)null) };
+		[NonSerialized] private bool instanced;
 		public bool enabled { get { return enabledFlag; } set { enabledFlag = value; } }
-		public Material material { get { return mats[0]; } set { mats[0] = value; } }
+		// As in Unity, material and materials give this renderer its own copies the first time; sharedMaterial doesn't.
+		public Material material { get { return materials[0]; } set { mats[0] = value; } }
 		public Material sharedMaterial { get { return mats[0]; } set { mats[0] = value; } }
-		public Material[] materials { get { return mats; } set { mats = value; } }
+		public Material[] materials
+		{
+			get { if (!instanced) { mats = mats.Select(m => new Material(m)).ToArray(); instanced = true; } return mats; }
+			set { mats = value; }
+		}
 	}
 	public class MeshRenderer : Renderer { }
 	public class SkinnedMeshRenderer : Renderer { }

@@ -34,6 +34,7 @@ namespace UnityEngine
 					: new HttpRequestMessage(HttpMethod.Post, url) { Content = new FormUrlEncodedContent(form.fields) };
 			}
 			catch (Exception e) { failure = e.Message; done = true; return; }
+			req.Headers.ConnectionClose = true; // no reuse of a kept-alive connection the server may be closing
 			client.SendAsync(req).ContinueWith(t =>
 			{
 				try

@@ -26,6 +26,7 @@ public static class PhotonNetwork
 	static int lastViewSubId;
 	static TcpClient conn;
 	static int connectFrame = -9;
+	static string scene;
 	static StreamWriter writer;
 	static readonly ConcurrentQueue<Action> inbox = new ConcurrentQueue<Action>();
 
@@ -70,10 +71,12 @@ public static class PhotonNetwork
 	}
 
 	// The cloud's answers never come in the frame that connected (a Start connects before that frame's dispatch).
+	// Nor in a new scene's first frame, which may load the next (the loading scene Redirect does, in its Update).
 	static void Dispatch()
 	{
 		Action a;
 		if (Time.frameCount == connectFrame || Time.frameCount == connectFrame + 1) return;
+		if (Application.loadedLevelName != scene) { scene = Application.loadedLevelName; return; }
 		while (!EngineHost.LevelLoadPending && inbox.TryDequeue(out a)) a();
 	}
 

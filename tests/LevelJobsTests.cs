@@ -63,11 +63,11 @@ public class LevelJobsTests : GameTest
 		Assert.True(Camera.main.enabled && !follow.enabled);
 		Assert.Equal(-70.6f, Pos("Puck").z, 1);
 		Assert.NotEqual(net, Pos("Net"));
-		for (int i = 0; i < 4; i++) Run("swipe 480 100 480 180 0.2", "wait 3.5");   // too weak: it stops 10 m out
+		for (int i = 0; i < 4; i++) Run("swipe 480 100 480 180 0.2", "wait 3.5");   // too weak: it stops short
 		Assert.Equal("1/5 - 20%", Text("Accuracy"));
 		Assert.Equal(1, Count("[sound] Sounds/Goal"));
 		Assert.Contains(GameObject.FindGameObjectsWithTag("MissPopup"), g => g.activeInHierarchy);
-		Assert.True(Count("[sound] Sounds/Crowd_Boo") + Count("[sound] Sounds/Crowd_Boo2") + Count("[sound] Sounds/Miss_Buzzer") == 1);
+		Assert.Equal(1, Count("[sound] Sounds/Crowd_Boo") + Count("[sound] Sounds/Crowd_Boo2") + Count("[sound] Sounds/Miss_Buzzer"));   // the fourth miss
 		NoErrors();
 
 		Start();

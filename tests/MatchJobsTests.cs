@@ -212,9 +212,9 @@ public sealed class MatchJobsTests : IDisposable
 		a.Sees("prefs", "multi_classic_wins=i:1", "ranked_wins=i:1");
 		b.Sees("prefs", "multi_classic_losses=i:1", "ranked_losses=i:1");
 		// Play again: a time challenge; alice scores once, the clocks run out, the scores are compared.
-		b.Sees("click PlayAgain", "sendPlayAgain");
+		b.Sees("click NetworkGameOver/PlayAgain", "sendPlayAgain");
 		a.Expect("getPlayAgain");
-		a.Sees("click PlayAgain", "sendPlayAgain");
+		a.Sees("click NetworkGameOver/PlayAgain", "sendPlayAgain");
 		a.Until("PlayButton", "PlayButton active");
 		a.Sees("click TimeChallenge", "getModeAndLevel");
 		b.Until("TimeChallenge", "sprite=button_blank");
@@ -228,7 +228,7 @@ public sealed class MatchJobsTests : IDisposable
 		a.Sees("prefs", "multi_tc_wins=i:1");
 		b.Sees("prefs", "multi_tc_losses=i:1");
 		// Alice quits: bob is told and goes back to the lobby.
-		a.Sees("click Quit", "clicked");
+		a.Sees("click NetworkGameOver/Quit", "clicked");
 		b.Expect("[alert] Multiplayer: Opponent has left the game.");
 		b.Until("StatusLabel", "PLAYER LOBBY");
 	}
@@ -241,7 +241,7 @@ public sealed class MatchJobsTests : IDisposable
 		a.Sees("click AllTab", "clicked").Do("type SearchBox bob");
 		a.Sees("click SearchButton", "RESULT:[{\"username\":\"bob\"").Sees("wait 0.5", "waited");
 		a.Sees("click PlayerButton(Clone)/Player", "Inviting bob", "[photon] OnCreatedRoom").Sees("show StatusLabel", "Waiting for player...");
-		b.Sees("wait 6", "waited").Sees("show GameA/Name", "Name active text=\"alice W:0 L:0\"");
+		b.Until("GameA/Name", "Name active text=\"alice W:0 L:0\"");
 		b.Sees("click GameA/Join", "[photon] OnJoinedRoom").Sees("show StatusLabel", "text=\"alice\"");
 		a.Expect("[photon] OnPhotonPlayerConnected #2 'bob'");
 		a.Sees("show StatusLabel", "text=\"bob\"");

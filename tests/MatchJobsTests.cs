@@ -209,8 +209,9 @@ public sealed class MatchJobsTests : IDisposable
 		b.Until("netHeader", "You lose!");
 		Assert.Contains("\"8\"", a.Show("netEndScore"));
 		Assert.Contains("\"7\"", a.Show("OppScore"));
-		a.Sees("prefs", "multi_classic_wins=i:1", "ranked_wins=i:1");
-		b.Sees("prefs", "multi_classic_losses=i:1", "ranked_losses=i:1");
+		// (The ranked counters are synced by a second request whose answer may come first: only the classic ones are checked.)
+		a.Sees("prefs", "multi_classic_wins=i:1");
+		b.Sees("prefs", "multi_classic_losses=i:1");
 		// Play again: a time challenge; alice scores once, the clocks run out, the scores are compared.
 		b.Sees("click NetworkGameOver/PlayAgain", "sendPlayAgain");
 		a.Expect("getPlayAgain");

@@ -7,7 +7,6 @@ using System.Linq;
 namespace UnityEngine
 {
 	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
-	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
 
 	public class AnimationClip : Object { public float length = 1f; }
 
@@ -17,7 +16,6 @@ namespace UnityEngine
 		public float speed = 1f, time, length = 1f, weight = 1f;
 		public WrapMode wrapMode = WrapMode.Once;
 		public bool enabled;
-		public float normalizedTime { get { return length > 0f ? time / length : 0f; } set { time = value * length; } }
 		public void AddMixingTransform(Transform mix) { }
 	}
 
@@ -26,7 +24,6 @@ namespace UnityEngine
 		[SerializeField] private List<AnimationState> states = new List<AnimationState>();
 		public AnimationClip clip;
 		public WrapMode wrapMode;
-		public bool playAutomatically = true;
 
 		/// <summary>Adds a named state (the host's prefab builder does this for each animation a model has).</summary>
 		public AnimationState AddState(string name, float length, WrapMode mode)
@@ -84,7 +81,6 @@ namespace UnityEngine
 			if (!mute) EngineHost.Print("[sound] " + (clip ? clip.name : "(none)"));
 		}
 		public void Stop() { isPlaying = false; }
-		public void PlayOneShot(AudioClip c) { if (!mute) EngineHost.Print("[sound] " + (c ? c.name : "(none)")); }
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { PlayClipAtPoint(clip, position, 1f); }
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) { EngineHost.Print("[sound] " + (clip ? clip.name : "(none)")); }
 	}
@@ -95,19 +91,12 @@ namespace UnityEngine
 		public virtual int height { get; set; }
 	}
 
-	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-
 	public class Texture2D : Texture
 	{
 		Color32[] pixels;
 		public Texture2D(int width, int height) { this.width = width; this.height = height; pixels = new Color32[width * height]; }
-		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
 		public Color32[] GetPixels32() { return (Color32[])pixels.Clone(); }
 		public void SetPixels32(Color32[] colors) { pixels = (Color32[])colors.Clone(); }
-		public Color[] GetPixels() { return pixels.Select(p => (Color)p).ToArray(); }
-		public void SetPixels(Color[] colors) { pixels = colors.Select(c => (Color32)c).ToArray(); }
-		public Color GetPixel(int x, int y) { return pixels[y * width + x]; }
-		public void SetPixel(int x, int y, Color c) { pixels[y * width + x] = c; }
 		public void Apply() { }
 		/// <summary>Decodes PNG or JPEG bytes (StbImageSharp), rows bottom-up as Unity keeps them.</summary>
 		public bool LoadImage(byte[] data)
@@ -141,7 +130,6 @@ namespace UnityEngine
 		public Vector2 mainTextureOffset, mainTextureScale = Vector2.one;
 		public Material(Shader shader) { this.shader = shader; }
 		public Material(Material source) { shader = source.shader; mainTexture = source.mainTexture; color = source.color; name = source.name; mainTextureOffset = source.mainTextureOffset; mainTextureScale = source.mainTextureScale; }
-		public void SetTextureOffset(string property, Vector2 offset) { mainTextureOffset = offset; }
 	}
 
 	public class Renderer : Component
@@ -152,7 +140,6 @@ namespace UnityEngine
 		public bool enabled { get { return enabledFlag; } set { enabledFlag = value; } }
 		// As in Unity, material and materials give this renderer its own copies the first time; sharedMaterial doesn't.
 		public Material material { get { return materials[0]; } set { mats[0] = value; } }
-		public Material sharedMaterial { get { return mats[0]; } set { mats[0] = value; } }
 		public Material[] materials
 		{
 			get { if (!instanced) { mats = mats.Select(m => new Material(m)).ToArray(); instanced = true; } return mats; }
@@ -186,7 +173,6 @@ namespace UnityEngine
 	{
 		public static Color color { get; set; }
 		public static void DrawSphere(Vector3 center, float radius) { }
-		public static void DrawWireSphere(Vector3 center, float radius) { }
 		public static void DrawLine(Vector3 from, Vector3 to) { }
 		public static void DrawCube(Vector3 center, Vector3 size) { }
 		public static void DrawWireCube(Vector3 center, Vector3 size) { }

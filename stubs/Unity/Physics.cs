@@ -68,13 +68,6 @@ namespace UnityEngine
 		public GameObject gameObject { get { return collider.gameObject; } }
 		public Transform transform { get { return collider.transform; } }
 		public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
-		public Vector3 relativeVelocity { get; internal set; }
-	}
-
-	public struct Ray
-	{
-		public Vector3 origin, direction;
-		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
 	}
 
 	public struct RaycastHit
@@ -132,12 +125,11 @@ namespace UnityEngine
 						if (b.Live && a.Live) b.gameObject.SendMessage("OnTriggerEnter", a, SendMessageOptions.DontRequireReceiver);
 						continue;
 					}
-					Vector3 v = rb.velocity;
 					StopOnFace(rb, a, b, before);
 					if (entered)
 					{
-						a.gameObject.SendMessage("OnCollisionEnter", new Collision { collider = b, relativeVelocity = v }, SendMessageOptions.DontRequireReceiver);
-						if (b.Live && a.Live) b.gameObject.SendMessage("OnCollisionEnter", new Collision { collider = a, relativeVelocity = -v }, SendMessageOptions.DontRequireReceiver);
+						a.gameObject.SendMessage("OnCollisionEnter", new Collision { collider = b }, SendMessageOptions.DontRequireReceiver);
+						if (b.Live && a.Live) b.gameObject.SendMessage("OnCollisionEnter", new Collision { collider = a }, SendMessageOptions.DontRequireReceiver);
 					}
 				}
 		}

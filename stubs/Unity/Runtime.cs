@@ -13,30 +13,25 @@ namespace UnityEngine
 		internal static bool inFixed;
 		static float scale = 1f;
 		static int frames;
-		static float realTime;
 		public static float timeScale { get { return scale; } set { scale = value; } }
 		public static float time { get { return timeValue; } }
 		public static float deltaTime { get { return inFixed ? fixedDeltaTime : deltaValue; } }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
-		public static float fixedTime { get { return fixedTimeValue; } }
 		public static float timeSinceLevelLoad { get { return timeValue - levelLoadTime; } }
-		public static float realtimeSinceStartup { get { return realTime; } }
 		public static int frameCount { get { return frames; } }
 		internal static void frameStart(float dt)
 		{
 			frames++;
-			realTime += dt;
 			deltaValue = dt * scale;
 			timeValue += deltaValue;
 		}
-		internal static void Reset() { timeValue = deltaValue = fixedTimeValue = levelLoadTime = realTime = 0f; scale = 1f; frames = 0; }
+		internal static void Reset() { timeValue = deltaValue = fixedTimeValue = levelLoadTime = 0f; scale = 1f; frames = 0; }
 	}
 
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
 	public struct Touch
 	{
-		public int fingerId;
 		public Vector2 position, deltaPosition;
 		public float deltaTime;
 		public int tapCount;
@@ -54,19 +49,13 @@ namespace UnityEngine
 
 		public static Touch[] touches { get { return touchList; } }
 		public static int touchCount { get { return touchList.Length; } }
-		public static Touch GetTouch(int i) { return touchList[i]; }
 		public static Vector3 mousePosition { get { return mouse; } }
-		public static bool GetMouseButton(int b) { return b == 0 && mouseHeld; }
 		public static bool GetMouseButtonDown(int b) { return b == 0 && mouseDown; }
 		public static bool GetMouseButtonUp(int b) { return b == 0 && mouseUp; }
-		public static bool GetKey(string k) { return held.Contains(k.ToLowerInvariant()); }
 		public static bool GetKeyDown(string k) { return down.Contains(k.ToLowerInvariant()); }
 		public static bool GetKeyUp(string k) { return up.Contains(k.ToLowerInvariant()); }
-		public static bool GetKey(KeyCode k) { return GetKey(k.ToString()); }
 		public static bool GetKeyDown(KeyCode k) { return GetKeyDown(k.ToString()); }
 		public static bool GetKeyUp(KeyCode k) { return GetKeyUp(k.ToString()); }
-		public static bool anyKeyDown { get { return down.Count > 0 || mouseDown; } }
-		public static float GetAxis(string axis) { return 0f; }
 
 		internal static void SetMouse(Vector3 p, bool isHeld)
 		{
@@ -84,15 +73,10 @@ namespace UnityEngine
 		internal static void EndFrame() { mouseDown = mouseUp = false; down.Clear(); up.Clear(); }
 	}
 
-	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = 3 }
-
 	public static class Screen
 	{
 		public static int width { get { return EngineHost.ScreenWidth; } }
 		public static int height { get { return EngineHost.ScreenHeight; } }
-		public static float dpi { get { return 160f; } }
-		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
-		public static int sleepTimeout { get; set; }
 	}
 
 	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11 }
@@ -101,12 +85,8 @@ namespace UnityEngine
 	public static class Application
 	{
 		public static string loadedLevelName { get; internal set; } = "";
-		public static int loadedLevel { get { return EngineHost.Scenes.IndexOf(loadedLevelName); } }
-		public static bool isLoadingLevel { get { return Engine.pendingLevel != null; } }
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-		public static bool isEditor { get { return false; } }
 		public static NetworkReachability internetReachability { get { return EngineHost.Reachability; } }
-		public static string persistentDataPath { get { return Path.GetTempPath(); } }
 		public static void OpenURL(string url) { EngineHost.Print("[url] " + url); }
 		public static void LoadLevel(string name) { Engine.pendingLevel = name; Engine.pendingAdditive = false; }
 		public static void LoadLevel(int index) { LoadLevel(EngineHost.Scenes[index]); }
@@ -123,23 +103,17 @@ namespace UnityEngine
 		public static bool HasKey(string key) { return values.ContainsKey(key); }
 		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue) { object v; return values.TryGetValue(key, out v) && v is int ? (int)v : defaultValue; }
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
-		public static float GetFloat(string key, float defaultValue) { object v; return values.TryGetValue(key, out v) && v is float ? (float)v : defaultValue; }
 		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue) { object v; return values.TryGetValue(key, out v) && v is string ? (string)v : defaultValue; }
 		public static void SetInt(string key, int value) { values[key] = value; }
-		public static void SetFloat(string key, float value) { values[key] = value; }
 		public static void SetString(string key, string value) { values[key] = value ?? ""; }
-		public static void DeleteKey(string key) { values.Remove(key); }
 		public static void DeleteAll() { values.Clear(); }
 		/// <summary>The saved keys and values, one "key=type:value" a line (the host's prefs command shows them).</summary>
 		public static IEnumerable<string> Lines()
 		{
 			foreach (var kv in values.OrderBy(k => k.Key, StringComparer.Ordinal))
 			{
-				string type = kv.Value is int ? "i" : kv.Value is float ? "f" : "s";
-				string text = kv.Value is float ? ((float)kv.Value).ToString("R", CultureInfo.InvariantCulture) : kv.Value.ToString();
-				yield return kv.Key + "=" + type + ":" + text.Replace("\\", "\\\\").Replace("\n", "\\n");
+				yield return kv.Key + "=" + (kv.Value is int ? "i" : "s") + ":" + kv.Value.ToString().Replace("\\", "\\\\").Replace("\n", "\\n");
 			}
 		}
 		public static void Save() { if (file != null) File.WriteAllLines(file, Lines()); }
@@ -152,8 +126,7 @@ namespace UnityEngine
 				int eq = line.IndexOf('=');
 				if (eq < 0 || line.Length < eq + 3) continue;
 				string key = line.Substring(0, eq), text = line.Substring(eq + 3).Replace("\\n", "\n").Replace("\\\\", "\\");
-				char type = line[eq + 1];
-				values[key] = type == 'i' ? int.Parse(text) : type == 'f' ? (object)float.Parse(text, CultureInfo.InvariantCulture) : text;
+				values[key] = line[eq + 1] == 'i' ? int.Parse(text) : (object)text;
 			}
 		}
 	}
@@ -171,15 +144,10 @@ namespace UnityEngine
 	{
 		public static void Log(object message) { EngineHost.Print(message == null ? "Null" : message.ToString()); }
 		public static void Log(object message, Object context) { Log(message); }
-		public static void LogWarning(object message) { Log(message); }
-		public static void LogWarning(object message, Object context) { Log(message); }
 		public static void LogError(object message) { Log("[error] " + message); }
 		public static void LogError(object message, Object context) { LogError(message); }
 		public static void LogException(Exception e) { LogError(e); }
 		public static void DrawLine(Vector3 a, Vector3 b) { }
 		public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
-		public static void DrawRay(Vector3 a, Vector3 d) { }
-		public static void DrawRay(Vector3 a, Vector3 d, Color c) { }
-		public static void Break() { }
 	}
 }

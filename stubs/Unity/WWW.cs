@@ -52,7 +52,6 @@ namespace UnityEngine
 		public string error { get { return done ? failure : null; } }
 		public byte[] bytes { get { return body; } }
 		public string text { get { return done ? Encoding.UTF8.GetString(body) : ""; } }
-		public float progress { get { return done ? 1f : 0f; } }
 		public Texture2D texture
 		{
 			get

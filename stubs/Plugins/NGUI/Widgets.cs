@@ -81,7 +81,7 @@ public class UIButton : MonoBehaviour
 {
     public GameObject tweenTarget;
     public Color defaultColor = Color.white;
-    public Color disabledColor = Color.grey;
+    public Color disabledColor = Color.gray;
 
     public void UpdateColor(bool shouldBeEnabled, bool immediate)
     {

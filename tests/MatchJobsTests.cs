@@ -107,6 +107,18 @@ public sealed class MatchJobsTests : IDisposable
 		}
 	}
 
+	/// <summary>Waits until the server holds one of this counter for the player. (The game syncs a result with two
+	/// requests at once, so which answer lands last in the player's prefs is a race.)</summary>
+	void Recorded(string user, string counter)
+	{
+		string record = "";
+		for (int i = 0; i < 100 && !record.Contains("\"" + counter + "\":\"1\""); i++, Thread.Sleep(50))
+			using (var client = new System.Net.Http.HttpClient())
+				record = client.PostAsync(web.BaseUrl + "sync-scores.php", new System.Net.Http.FormUrlEncodedContent(
+					new Dictionary<string, string> { { "username", user } })).Result.Content.ReadAsStringAsync().Result;
+		Assert.Contains("\"" + counter + "\":\"1\"", record);
+	}
+
 	/// <summary>A new player: registers and logs in on the Multiplayer screen, leaves for the main menu and comes
 	/// back to the lobby.</summary>
 	Player Enter(string name, string prefs = "")
@@ -209,9 +221,8 @@ public sealed class MatchJobsTests : IDisposable
 		b.Until("netHeader", "You lose!");
 		Assert.Contains("\"8\"", a.Show("netEndScore"));
 		Assert.Contains("\"7\"", a.Show("OppScore"));
-		// (The ranked counters are synced by a second request whose answer may come first: only the classic ones are checked.)
-		a.Sees("prefs", "multi_classic_wins=i:1");
-		b.Sees("prefs", "multi_classic_losses=i:1");
+		Recorded("alice", "multi_classic_wins");
+		Recorded("bob", "multi_classic_losses");
 		// Play again: a time challenge; alice scores once, the clocks run out, the scores are compared.
 		b.Sees("click NetworkGameOver/PlayAgain", "sendPlayAgain");
 		a.Expect("getPlayAgain");
@@ -226,8 +237,8 @@ public sealed class MatchJobsTests : IDisposable
 		a.Until("netHeader", "You win!");
 		b.Until("netHeader", "You lose!");
 		Assert.Equal(a.Show("netEndScore").Split('"')[1], b.Show("OppScore").Split('"')[1]);
-		a.Sees("prefs", "multi_tc_wins=i:1");
-		b.Sees("prefs", "multi_tc_losses=i:1");
+		Recorded("alice", "multi_tc_wins");
+		Recorded("bob", "multi_tc_losses");
 		// Alice quits: bob is told and goes back to the lobby.
 		a.Sees("click NetworkGameOver/Quit", "clicked");
 		b.Expect("[alert] Multiplayer: Opponent has left the game.");

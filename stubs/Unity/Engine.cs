@@ -203,14 +203,10 @@ namespace UnityEngine
 			return true;
 		}
 
-		internal static IEnumerator Invoker(MonoBehaviour mb, string name, float delay, float repeat)
+		internal static IEnumerator Invoker(MonoBehaviour mb, string name, float delay)
 		{
 			yield return new WaitForSeconds(delay);
-			do
-			{
-				Send(mb, name, null, false);
-				if (repeat >= 0f) yield return new WaitForSeconds(repeat);
-			} while (repeat >= 0f);
+			Send(mb, name, null, false);
 		}
 
 		// ---- the frame ----

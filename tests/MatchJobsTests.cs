@@ -127,7 +127,8 @@ public sealed class MatchJobsTests : IDisposable
 		p.Do("speed 10", "wait 2").Sees("click Camera/Multiplayer", "clicked", "[photon] OnJoinedLobby");
 		p.Do("click LoginPanel/Register", "type RegisterPanel/Username " + name, "type RegisterPanel/Email " + name + "@example.com",
 			"type RegisterPanel/Password secret1", "type RegisterPanel/ConfirmPassword secret1").Sees("click RegisterPanel/Submit", "[push] registered");
-		p.Sees("wait 1", "waited").Sees("click Back", "[photon] OnDisconnectedFromPhoton");
+		p.Until("Lobby", "Lobby active"); // logged in: no answer is left to reconnect after Back
+		p.Sees("click Back", "[photon] OnDisconnectedFromPhoton");
 		p.Do("wait 2").Sees("click Camera/Multiplayer", "clicked", "[photon] OnJoinedLobby");
 		return p;
 	}

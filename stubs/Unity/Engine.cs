@@ -41,6 +41,8 @@ namespace UnityEngine
 		/// <summary>Empties the world, resources and time (tests start from here).</summary>
 		public static void Reset()
 		{
+			foreach (GameObject go in Engine.objects.ToArray())
+				if ((object)go.transform.parentT == null) Engine.DestroyNow(go); // OnDestroy lets go of static events
 			foreach (GameObject go in Engine.objects.ToArray()) { go.destroyed = true; foreach (Component c in go.comps) c.destroyed = true; }
 			Engine.objects.Clear();
 			Engine.destroys.Clear();

@@ -1,25 +1,18 @@
 // The level-side jobs (JOBS.md 3, 4, 5, 6, 7, 8, 18, 20), each played in the host's level scenes by typed commands:
 // menus to a level, swipes from the stick, clicks on the HUD, waits.
 using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class LevelJobsTests : GameTest
+public class LevelJobsTests : HostTest
 {
-	readonly string prefsFile = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prefs");
-	Host host;
-
 	/// <summary>Starts the host at MainMenu with these saved prefs, the tutorial already seen.</summary>
 	void Start(params string[] prefs)
 	{
-		File.WriteAllLines(prefsFile, new[] { "FirstRun=i:1", "HighscoreLevel1=i:0" }.Concat(prefs));
 		PopupUI.show = false;
-		host = new Host(prefsFile);
+		StartHost(new[] { "FirstRun=i:1", "HighscoreLevel1=i:0" }.Concat(prefs));
 	}
-
-	string Run(params string[] commands) { return string.Join("\n", commands.Select(c => host.Execute(c))); }
 
 	/// <summary>MainMenu's Challenge or Practice, then a level's button on LevelSelect; the level's layout is seeded.</summary>
 	void Play(string mode, string level, int seed) { Run("wait 2", "click " + mode, "wait 2", "seed " + seed, "click " + level, "wait 3"); }

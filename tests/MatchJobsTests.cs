@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
 using System.IO;
-using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using Xunit;
@@ -19,11 +18,7 @@ public sealed class MatchJobsTests : IDisposable
 
 	public MatchJobsTests()
 	{
-		TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-		free.Start();
-		int port = ((IPEndPoint)free.LocalEndpoint).Port;
-		free.Stop();
-		web.Start(port);
+		web.Start(GameTest.FreePort());
 		relay.Start(0);
 	}
 

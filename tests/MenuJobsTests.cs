@@ -1,26 +1,19 @@
 // The menu-side jobs (JOBS.md 1, 2, 9, 10, 11, 12, 19), each run from the host's scenes by typed commands.
 using System;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using Prime31;
 using UnityEngine;
 using Xunit;
 
-public class MenuJobsTests : GameTest
+public class MenuJobsTests : HostTest
 {
-	readonly string prefsFile = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prefs");
-	Host host;
-
 	/// <summary>Starts the host at MainMenu with these saved prefs ("FirstRun=i:1" skips the tutorial).</summary>
 	void Start(params string[] prefs)
 	{
-		File.WriteAllLines(prefsFile, prefs);
 		StoreManager.lockButtons = false;
-		host = new Host(prefsFile);
+		StartHost(prefs);
 	}
-
-	string Run(params string[] commands) { return string.Join("\n", commands.Select(c => host.Execute(c))); }
 
 	void NoErrors() { Assert.DoesNotContain("[error]", output.ToString()); }
 

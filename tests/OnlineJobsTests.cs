@@ -4,29 +4,21 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using Xunit;
 
-public class OnlineJobsTests : GameTest, IDisposable
+public class OnlineJobsTests : HostTest, IDisposable
 {
 	readonly WebServer server = new WebServer();
 	readonly Relay relay = new Relay();
-	readonly string prefsFile = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prefs");
 	readonly string relaySetting = Environment.GetEnvironmentVariable("PHOTON_RELAY");
-	Host host;
 
 	public OnlineJobsTests()
 	{
-		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-		probe.Start();
-		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
-		server.Start(port);
+		server.Start(FreePort());
 		URLManager.baseURL = server.BaseUrl;
 		relay.Start(0);
 		Environment.SetEnvironmentVariable("PHOTON_RELAY", "127.0.0.1:" + relay.Port);
@@ -47,13 +39,7 @@ public class OnlineJobsTests : GameTest, IDisposable
 		Environment.SetEnvironmentVariable("PHOTON_RELAY", relaySetting);
 	}
 
-	void Start(params string[] prefs)
-	{
-		File.WriteAllLines(prefsFile, new[] { "FirstRun=i:1" }.Concat(prefs));
-		host = new Host(prefsFile);
-	}
-
-	string Run(params string[] commands) { return string.Join("\n", commands.Select(c => host.Execute(c))); }
+	void Start(params string[] prefs) { StartHost(new[] { "FirstRun=i:1" }.Concat(prefs)); }
 
 	/// <summary>Runs frames in real time until the server's answer has come through, then two more (new objects start).</summary>
 	static void Until(Func<bool> done)

@@ -58,9 +58,8 @@ public class Host
 				if (go == null || !go.activeInHierarchy) return "no active " + arg;
 				Collider collider = go.GetComponent<Collider>();
 				if (collider != null ? !collider.enabled : Builder.WithCollider.Contains(go)) return arg + " is disabled";
-				GameObject target = go;
 				Action click = null;
-				click = () => { EngineHost.FrameStarted -= click; target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver); };
+				click = () => { EngineHost.FrameStarted -= click; go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver); };
 				EngineHost.FrameStarted += click; // a touch reaches NGUI within a frame, after new objects' Start
 				RunFrames(2);
 				return "clicked " + arg;

@@ -41,8 +41,7 @@ namespace UnityEngine
 		/// <summary>Empties the world, resources and time (tests start from here).</summary>
 		public static void Reset()
 		{
-			foreach (GameObject go in Engine.objects.ToArray())
-				if ((object)go.transform.parentT == null) Engine.DestroyNow(go); // OnDestroy lets go of static events
+			Engine.DestroyRoots(true); // OnDestroy lets go of static events
 			foreach (GameObject go in Engine.objects.ToArray()) { go.destroyed = true; foreach (Component c in go.comps) c.destroyed = true; }
 			Engine.objects.Clear();
 			Engine.destroys.Clear();
@@ -299,13 +298,18 @@ namespace UnityEngine
 			objects.Remove(go);
 		}
 
+		/// <summary>Destroys every root object (and so its tree), or only those not kept across loads.</summary>
+		internal static void DestroyRoots(bool kept)
+		{
+			foreach (GameObject go in objects.ToArray())
+				if ((object)go.transform.parentT == null && (kept || !go.keep)) DestroyNow(go);
+		}
+
 		internal static void LoadLevelNow()
 		{
 			string level = pendingLevel;
 			pendingLevel = null;
-			if (!pendingAdditive)
-				foreach (GameObject go in objects.ToArray())
-					if ((object)go.transform.parentT == null && !go.keep) DestroyNow(go);
+			if (!pendingAdditive) DestroyRoots(false);
 			destroys.RemoveAll(d => d.Key.destroyed);
 			var kept = objects.ToArray();
 			Application.loadedLevelName = level;

@@ -128,6 +128,7 @@ public class Host
 		UISprite sprite = go.GetComponent<UISprite>() ?? go.GetComponentInChildren<UISprite>();
 		if (sprite != null) parts.Add("sprite=" + sprite.spriteName);
 		parts.Add("pos=" + go.transform.position);
+		parts.Add("rot=" + go.transform.eulerAngles);
 		return string.Join(" ", parts);
 	}
 }

@@ -65,7 +65,8 @@ public class PowerupManager : Singleton<PowerupManager>
 					
 					success = puckControl.ActivateGongerVision();
 					
-					SetToWaitTillScoreToDeductPowerup();
+					if(success)
+						SetToWaitTillScoreToDeductPowerup();
 					
 					deductCountNow = false;
 					break;

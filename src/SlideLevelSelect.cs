@@ -26,7 +26,7 @@ public class SlideLevelSelect : MonoBehaviour {
         }
         else if (unlockableWithPurchase) {
             int unlockPrice = 2500;
-            if (StoreManager.credit > unlockPrice) {
+            if (StoreManager.credit >= unlockPrice) {
                 Debug.Log("Purchasing level");
                 StoreManager.unlockLevel(levelName,unlockPrice);
                 GameObject.Find("LevelSelectManager").GetComponent<LevelSelectManager>().LockUnlockLevels();

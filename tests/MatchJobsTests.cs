@@ -162,7 +162,7 @@ public sealed class MatchJobsTests : IDisposable
 
 	static float[] Pos(string shown)
 	{
-		string p = shown.Substring(shown.IndexOf("pos=(") + 5).TrimEnd(')');
+		string p = shown.Split("pos=(")[1].Split(')')[0];
 		return Array.ConvertAll(p.Split(", "), x => float.Parse(x, CultureInfo.InvariantCulture));
 	}
 

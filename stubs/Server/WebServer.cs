@@ -152,9 +152,8 @@ public class WebServer
 		case "sync-scores.php":
 		{
 			if (me == null) return Fail("Unknown user");
-			bool all = Counters.All(c => f[c] != null); // a full upload sets them; one key adds to it
-			foreach (string c in Counters)
-				if (int.TryParse(f[c], out int v)) me.Counts[c] = all ? v : me.Counts[c] + v;
+			foreach (string c in Counters) // an upload carries what the device holds: it adds to the account's counters
+				if (int.TryParse(f[c], out int v)) me.Counts[c] += v;
 			return Json(Counters.ToDictionary(c => c, c => (object)me.Counts[c].ToString()));
 		}
 

@@ -57,7 +57,7 @@ public class MenuJobsTests : HostTest
 	[Fact]
 	public void Job2_LevelSelectShowsScoresLocksAndBuysLevel5()
 	{
-		Start("FirstRun=i:1", "credit=i:3000", "HighscoreLevel1=i:2500", "HighscoreLevel2=i:100");
+		Start("FirstRun=i:1", "credit=i:2500", "HighscoreLevel1=i:2500", "HighscoreLevel2=i:100");
 		Run("wait 2", "click Challenge", "wait 2");
 		Assert.Equal("Level_Select_challenge_header", Sprite("Header"));
 		Assert.Equal("2500", Text("Highscore1"));
@@ -65,9 +65,9 @@ public class MenuJobsTests : HostTest
 		Assert.True(Find("Lock3").activeInHierarchy);
 		Assert.True(Find("Level5UnlockNowLabel").activeInHierarchy);
 
-		Run("click Level 5");
+		Run("click Level 5");   // the price exactly
 		Assert.Contains("Purchasing level", output.ToString());
-		Assert.Equal(500, PlayerPrefs.GetInt("credit"));
+		Assert.Equal(0, PlayerPrefs.GetInt("credit"));
 		Assert.False(Find("Lock5").activeInHierarchy);
 		Assert.True(StoreManager.isLevelPurchased("level5"));
 

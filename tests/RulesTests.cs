@@ -204,6 +204,16 @@ public class PowerupRulesTests : GameTest
 		Assert.Equal(Vector3.zero, LevelSettings.instance.wind);
 		Assert.Equal(0, PlayerPrefs.GetInt(Key("WindStomper")));
 	}
+
+	[Fact]
+	public void GongerVision_TappedInFlight_FailsAndTheNextGoalCostsNone()
+	{
+		Powerups.SetPowerupCount(PowerupType.GongerVision, 1);
+		Make<PuckControl>("Puck").transform.position = new Vector3(0f, 1f, 5f);   // past its start: in flight
+		Powerups.ActivatePowerup(PowerupType.GongerVision);
+		Powerups.JustScored();
+		Assert.Equal(1, Powerups.GetPowerupCount(PowerupType.GongerVision));
+	}
 }
 
 public class LevelDataTests : GameTest

@@ -234,7 +234,7 @@ public class LevelJobsTests : HostTest
 
 			Run("click GongerVision", "swipe 480 100 480 200 0.2", "wait 3.5");
 			Assert.Contains("Stage increased to stage 6", output.ToString());
-			Assert.NotNull(Find("Heavy Snow(Clone)"));
+			Assert.Equal(new Vector3(-98f, 12f, -50f), Pos("Heavy Snow(Clone)"));   // the storm falls over the field
 			Assert.True(LevelSettings.instance.basket);
 			Assert.True(Find("Bear").GetComponent<Animation>().isPlaying);
 			NoErrors();

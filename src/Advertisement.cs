@@ -59,6 +59,10 @@ public class Advertisement : MonoBehaviour {
             if( imgUrl != string.Empty && adUrl != string.Empty && adEnabled) {
                 WWW imageRequest = new WWW(imgUrl);
                 yield return imageRequest;
+                if (imageRequest.error != null) {
+                    Debug.LogError(imageRequest.error);
+                    yield break;
+                }
 
                 SetTexture(imageRequest.texture);
                 ls.url = adUrl;

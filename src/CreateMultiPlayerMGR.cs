@@ -5,7 +5,7 @@ public class CreateMultiPlayerMGR : MonoBehaviour  {
 
     void Start () {
         if(MultiplayerMGR.instance != null) {
-            Destroy(MultiplayerMGR.instance);
+            Destroy(MultiplayerMGR.instance.gameObject);
         }
         Instantiate(multiplayerMGR);
     }

@@ -83,7 +83,7 @@ public class FacebookLoginManager : Singleton<FacebookLoginManager>
             object test = Prime31.Json.decode(response.Text);
             Dictionary<string, object> fb = (Dictionary<string, object>)test;
 
-            email = fb["email"].ToString();
+            email = fb.ContainsKey("email") ? fb["email"].ToString() : string.Empty;
             facebookId = fb["id"].ToString();
             username = fb["name"].ToString();
             fname = fb["first_name"].ToString();
@@ -123,7 +123,7 @@ public class FacebookLoginManager : Singleton<FacebookLoginManager>
         properties.Add("og:title", "Saucer King Score");
         properties.Add("og:type", "saucerking:score");
         properties.Add("fb:app_id", FacebookLoginManager.appId);
-        properties.Add("saucerking:points", ScoreManager.score + string.Empty);
+        properties.Add("saucerking:points", score + string.Empty);
 
         Dictionary<string, string> dict = new Dictionary<string, string>();
         dict.Add("object", properties.toJson().ToString());
@@ -161,7 +161,7 @@ public class FacebookLoginManager : Singleton<FacebookLoginManager>
 
     void FacebookLikeCallback(FBResult result)
     {
-        if (result != null)
+        if (result != null && result.Error == null)
         {
             Debug.Log("Result for liking: " + result.Text);
             Prime31.EtceteraAndroid.showAlert("Success", "You liked your score on Facebook.", "Okay");

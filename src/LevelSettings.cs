@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
+using System.Globalization;
 using Random = UnityEngine.Random;
 
 public class LevelSettings : MonoBehaviour {
@@ -155,7 +156,7 @@ public class LevelSettings : MonoBehaviour {
 					int direction = Random.Range(0,2) == 1 ? -1 : 1;
 					wind.x = direction * UnityEngine.Random.Range(0, maxWind);
 					int direction2 = Random.Range(0,2) == 1 ? -1 : 1;
-					wind.y = direction * Random.Range(0, maxWind);
+					wind.y = direction2 * Random.Range(0, maxWind);
 				}
 			}
 		}
@@ -280,7 +281,7 @@ public class LevelSettings : MonoBehaviour {
 	private static string getGoalString() {
 		string output = string.Empty;
 		foreach(Vector3 v in goalPosns) {
-			output += v.x + "," + v.y + "," + v.z + "|";
+			output += v.x.ToString(CultureInfo.InvariantCulture) + "," + v.y.ToString(CultureInfo.InvariantCulture) + "," + v.z.ToString(CultureInfo.InvariantCulture) + "|";
 		}
 		return output;
 	}
@@ -291,7 +292,7 @@ public class LevelSettings : MonoBehaviour {
 			string g = goals[i];
 			string[] posn = g.Split(',');
 			if(posn.Length == 3) {
-				goalPosns[i] = new Vector3(float.Parse(posn[0]), float.Parse(posn[1]), float.Parse(posn[2]));
+				goalPosns[i] = new Vector3(float.Parse(posn[0], CultureInfo.InvariantCulture), float.Parse(posn[1], CultureInfo.InvariantCulture), float.Parse(posn[2], CultureInfo.InvariantCulture));
 			}
 		}
 	}
@@ -299,7 +300,7 @@ public class LevelSettings : MonoBehaviour {
 	private static string getWindString() {
 		string output = string.Empty;
 		foreach(float w in winds) {
-			output += w + "|";
+			output += w.ToString(CultureInfo.InvariantCulture) + "|";
 		}
 		return output;
 	}
@@ -309,7 +310,7 @@ public class LevelSettings : MonoBehaviour {
 		for(int i = 0; i < winds.Length; i++) {
 			string w = windSplit[i];
 			if(w.Length > 0)
-				winds[i] = float.Parse(w);
+				winds[i] = float.Parse(w, CultureInfo.InvariantCulture);
 		}
 	}
 	
@@ -318,7 +319,7 @@ public class LevelSettings : MonoBehaviour {
 		foreach(Vector3[] obstacleSet in obstaclePosns) {
 			string o = string.Empty;
 			foreach(Vector3 v in obstacleSet) {
-				o += v.x + "," + v.y + "," + v.z + "|";
+				o += v.x.ToString(CultureInfo.InvariantCulture) + "," + v.y.ToString(CultureInfo.InvariantCulture) + "," + v.z.ToString(CultureInfo.InvariantCulture) + "|";
 			}
 			output += o + "#";
 		}
@@ -335,7 +336,7 @@ public class LevelSettings : MonoBehaviour {
 				string posn = obstacles[j];
 				string[] parts = posn.Split(',');
 				if(parts.Length == 3) {
-					obstaclePosn[j] = new Vector3(float.Parse(parts[0]), float.Parse(parts[1]), float.Parse(parts[2]));
+					obstaclePosn[j] = new Vector3(float.Parse(parts[0], CultureInfo.InvariantCulture), float.Parse(parts[1], CultureInfo.InvariantCulture), float.Parse(parts[2], CultureInfo.InvariantCulture));
 				}
 			}
 			obstaclePosns[i] = obstaclePosn;

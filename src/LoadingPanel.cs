@@ -30,7 +30,7 @@ public class LoadingPanel : MonoBehaviour
 				if (puck == null) {
 					puck = GameObject.Find ("Puck");
 				}
-				if (puck.GetComponent<PuckControl>().initialized) {
+				if (puck != null && puck.GetComponent<PuckControl>().initialized) {
 					hidden = true;
 					StartCoroutine (hide (0));
 				}

@@ -203,7 +203,7 @@ public class LoginManager : MonoBehaviour {
         int uid = 0;
         string username = string.Empty;
 
-        if (response != null) {
+        if (download.error == null && !string.IsNullOrEmpty(response)) {
             var data = Prime31.Json.decode(response);
             var userInfo = (Dictionary<string, object>)data;
 
@@ -250,9 +250,14 @@ public class LoginManager : MonoBehaviour {
 
         yield return download;
 
-		int uid = int.Parse(download.text);
+		int uid;
 		
-		if (uid == -1) { // Bad Password
+		if (!int.TryParse(download.text, out uid)) { // No answer from the server
+			Debug.Log("Could not reach the server.");
+            
+            Prime31.EtceteraAndroid.showAlert("Error", "Could not reach the server.", "Okay");
+		}
+		else if (uid == -1) { // Bad Password
 			Debug.Log("Username or password is incorrect.");
             
             Prime31.EtceteraAndroid.showAlert("Error", "Username or password is incorrect.", "Okay");

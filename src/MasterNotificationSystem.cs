@@ -6,7 +6,7 @@ public class MasterNotificationSystem : MonoBehaviour
 
     public static void RequestToShowNotification(string title,string message,string button)
     {
-        float t = Time.timeSinceLevelLoad;
+        float t = Time.time;
         float diff = t - timeOfLastPopup;
         if(diff > 10f)
         {

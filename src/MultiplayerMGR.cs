@@ -181,8 +181,11 @@ public class MultiplayerMGR : Photon.MonoBehaviour
 			string url = LoginManager.baseURL + "get-rooms.php";
 			WWWForm form = new WWWForm();
 			form.AddField("username",uid);
+			MultiplayerMenu.WebRequestObject WRO = new MultiplayerMenu.WebRequestObject();
+			WRO.url = url;
+			WRO.form = form;
 			StopCoroutine("GetRooms");
-			StartCoroutine(GetRooms(url,form));
+			StartCoroutine("GetRooms", WRO);
 		}
 		else
 		{
@@ -192,8 +195,8 @@ public class MultiplayerMGR : Photon.MonoBehaviour
 		
 	}
 	
-	IEnumerator GetRooms(string url, WWWForm form) {
-		WWW w = new WWW(url, form);
+	IEnumerator GetRooms(MultiplayerMenu.WebRequestObject WRO) {
+		WWW w = new WWW(WRO.url, WRO.form);
 		yield return w;
 		if (w != null) {
 			if (w.error != null) {
@@ -325,7 +328,7 @@ public class MultiplayerMGR : Photon.MonoBehaviour
 		Debug.Log("RANKED LENGTH: " + roomQueue.Count);
 		if(roomQueue.Count>0)
 		{
-			Debug.Log("JOINING " + ((RoomInfo)roomQueue[queueIndex]).name);
+			Debug.Log("JOINING " + ((RoomInfo)roomQueue[0]).name);
 			queueIndex=0;
 			PhotonNetwork.JoinRoom(((RoomInfo)roomQueue[queueIndex]).name);
 		}

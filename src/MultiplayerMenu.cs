@@ -420,7 +420,7 @@ public class MultiplayerMenu : Photon.MonoBehaviour {
 			
 		WWW w = new WWW(WRO.url, WRO.form);
 			yield return w;
-		if(w != null) {
+		if(w != null && w.error == null) {
 			ShowFriendsMenu.friendJSON = w.text;
 			ShowFriendList.refresh = true;
 			if(activePanel != Panels.Friends && ShouldShowFriendsMenu) {

@@ -22,8 +22,9 @@ public class PinToWave : MonoBehaviour {
 	void Update () {
 		if (waveControl) {
 			if(!stationary) {
-				if(prevPosn.x != transform.position.x && prevPosn.z != transform.position.z) {
+				if(prevPosn.x != transform.position.x || prevPosn.z != transform.position.z) {
 					following = waveControl.GetNearestBone(transform.position);
+					followingY = following.position.y;
 				}
 				prevPosn = transform.position;
 			}

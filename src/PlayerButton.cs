@@ -58,6 +58,11 @@ public class PlayerButton : MonoBehaviour {
 		yield return w;
 		
 		Debug.Log("RESULT:"+w.text);
+		if (w.error != null) {
+			GameObject.FindWithTag("LoginManager").GetComponent<MultiplayerMenu>().StopSpinner();
+			Prime31.EtceteraAndroid.showAlert("Error", "Could not invite " + activePlayer.username + ".", "Okay");
+			yield break;
+		}
 		
 		RoomOptions RO = new RoomOptions();
 		RO.isVisible = false;

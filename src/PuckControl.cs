@@ -257,7 +257,7 @@ public class PuckControl : MonoBehaviour
                 totalTime = 0f;
                 touching = true;
             }
-            else if (isPlayerTurn && touching && touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled)
+            else if (isPlayerTurn && touching && (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled))
             {
                 touching = false;
                 touchEnd = touch.position;

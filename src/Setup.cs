@@ -128,14 +128,14 @@ public class Setup : MonoBehaviour
         EtceteraAndroid.askForReview(3, 1, 1, "Please Rate Us!", "Please rate Saucer King if you've been enjoying it!", false);
     }
 
-    void OnApplicationFocus()
+    void OnApplicationFocus(bool focus)
     {
-        FlurryAnalytics.startSession("YOUR_FLURRY_API_KEY", false);
+        if (focus) FlurryAnalytics.startSession("YOUR_FLURRY_API_KEY", false);
     }
 
-    void OnApplicationPause()
+    void OnApplicationPause(bool paused)
     {
-        FlurryAnalytics.onEndSession();
+        if (paused) FlurryAnalytics.onEndSession();
     }
 
     void OnApplicationQuit()

@@ -67,7 +67,7 @@ public class ShowFriendList : MonoBehaviour {
 		}
 
 		//Update friends tab the first time its clicked
-		if(ShowFriendsMenu.friendJSON != string.Empty && !loaded && selectedList == FriendList.Recent){
+		if(!string.IsNullOrEmpty(ShowFriendsMenu.friendJSON) && !loaded && selectedList == FriendList.Recent){
 			loaded = true;
 			dataTable = ShowFriendsMenu.friendJSON.hashtableFromJson();
 			UpdateBadges();
@@ -179,7 +179,7 @@ public class ShowFriendList : MonoBehaviour {
 		WWW w = new WWW(url, form);
 		yield return w;
 		
-		if(w != null){
+		if(w != null && w.error == null){
 			if(w.text != null){
 				Debug.Log(w.text);
 			}
@@ -306,6 +306,7 @@ public class ShowFriendList : MonoBehaviour {
 			string myName = (string)PhotonNetwork.player.name;
 
 			//Loop Through List
+			int row = 0;
 			for(int i = 0; i < listToShow.Count; i++){
 
 				Player player = new Player();
@@ -338,7 +339,7 @@ public class ShowFriendList : MonoBehaviour {
 
 				//Positioning yo
 				newB.transform.localScale = new Vector3(1.8f,1.8f,1.8f);
-				newB.transform.localPosition = new Vector3(-75f,190f - (i*60),1);
+				newB.transform.localPosition = new Vector3(-75f,190f - (row++*60),1);
 			}
 
 			if(listChanged){

@@ -29,7 +29,7 @@ public class SlideChat : MonoBehaviour {
 			return;
 
 		GetComponent<BoxCollider>().enabled=false;
-		TweenPosition.Begin(chatMGR.gameObject,1f, new Vector3(onScreen ? -500f : -1150f, chatMGR.gameObject.transform.position.y, chatMGR.gameObject.transform.position.z) );
+		TweenPosition.Begin(chatMGR.gameObject,1f, new Vector3(onScreen ? -500f : -1150f, chatMGR.gameObject.transform.localPosition.y, chatMGR.gameObject.transform.localPosition.z) );
 		StopFlashing();
 		onScreen = !onScreen;
 		StartCoroutine( timeAndEnable(1f) );
@@ -42,9 +42,10 @@ public class SlideChat : MonoBehaviour {
 
 	public void HideChat() {
 		Debug.Log("Hiding Chat");
-		chatMGR = GameObject.Find("Chat").GetComponent<ChatMGR>();
+		GameObject chat = GameObject.Find("Chat");
+		chatMGR = chat != null ? chat.GetComponent<ChatMGR>() : null;
 		if (chatMGR != null) {
-			TweenPosition.Begin(chatMGR.gameObject, 1f, new Vector3(-500f, chatMGR.gameObject.transform.position.y, chatMGR.gameObject.transform.position.z));
+			TweenPosition.Begin(chatMGR.gameObject, 1f, new Vector3(-500f, chatMGR.gameObject.transform.localPosition.y, chatMGR.gameObject.transform.localPosition.z));
 			StopFlashing();
 			onScreen = false;
 		}

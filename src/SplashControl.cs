@@ -13,7 +13,7 @@ public class SplashControl : MonoBehaviour
 	{
 		// The assigned prefab is replaced by its spawned instance, so later splashes move that one
 		// object.
-		splash = Instantiate(splash, Vector3.zero, new Quaternion(0, 0, 0, 0)) as GameObject;
+		splash = Instantiate(splash, Vector3.zero, Quaternion.identity) as GameObject;
 		splash.GetComponent<Animation>()["Take 001"].speed = 1.5f;
 	}
 	

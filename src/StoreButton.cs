@@ -33,6 +33,10 @@ public class StoreButton : MonoBehaviour {
         label.text = string.Empty;
         storeManager = GameObject.Find("StoreManager").GetComponent<StoreManager>();
 	}
+
+    void OnDestroy () {
+        Prime31.EtceteraAndroidManager.alertButtonClickedEvent -= alertButtonClickedEvent;
+    }
 	
 	// Update is called once per frame
 	void Update () {

@@ -25,8 +25,6 @@ public class WinLossManager : MonoBehaviour {
 		if (MultiplayerMGR.HasInternet()) {
 			string username = PlayerPrefs.GetString("username", string.Empty);
 			if ( username != string.Empty) {
-                PlayerPrefs.SetInt("IsLatestVersion", 1);
-
 				string url = LoginManager.baseURL + "sync-scores.php";
 
 				WWWForm theForm = new WWWForm();
@@ -41,7 +39,7 @@ public class WinLossManager : MonoBehaviour {
 
                 theForm.AddField("multi_classic_wins", PlayerPrefs.GetInt("multi_classic_wins", 0));
                 theForm.AddField("multi_classic_losses", PlayerPrefs.GetInt("multi_classic_losses", 0));
-				StartCoroutine( DoSync(url,theForm) );
+				StartCoroutine( DoSync(url,theForm,true) );
 			}
 		}
 	}
@@ -54,14 +52,18 @@ public class WinLossManager : MonoBehaviour {
 
 				WWWForm theForm = new WWWForm();
 				theForm.AddField("username",username);
-                theForm.AddField(PlayerPrefs.GetString("scoreToSync", "none"), 1);
+                Hashtable counts = new Hashtable(); // each result recorded since the last sync
+                foreach (string key in PlayerPrefs.GetString("scoreToSync", "none").Split(','))
+                    counts[key] = (counts.ContainsKey(key) ? (int)counts[key] : 0) + 1;
+                foreach (DictionaryEntry count in counts)
+                    theForm.AddField((string)count.Key, (int)count.Value);
 
-				StartCoroutine( DoSync(url,theForm) );
+				StartCoroutine( DoSync(url,theForm,false) );
 			}
 		}
     }
 
-	IEnumerator DoSync(string url, WWWForm form){	
+	IEnumerator DoSync(string url, WWWForm form, bool savedData){	
 		WWW w = new WWW(url, form);
 		yield return w;
 		if(w != null){
@@ -70,6 +72,7 @@ public class WinLossManager : MonoBehaviour {
 			}
 			else {
 				PlayerPrefs.SetString("scoreToSync", "none");
+				if (savedData) PlayerPrefs.SetInt("IsLatestVersion", 1); // the saved totals are on the server now
 				Hashtable scoreData = w.text.hashtableFromJson();
 				if (scoreData != null && scoreData.ContainsKey("ranked_wins")) {
 					PlayerPrefs.SetInt("ranked_wins", int.Parse( (string)scoreData["ranked_wins"] ) );
@@ -86,7 +89,8 @@ public class WinLossManager : MonoBehaviour {
 	}
 
     public void RecordScore(string scorekey) {
-        PlayerPrefs.SetString("scoreToSync", scorekey);
+        string pending = PlayerPrefs.GetString("scoreToSync", "none");
+        PlayerPrefs.SetString("scoreToSync", pending == "none" ? scorekey : pending + "," + scorekey);
         PlayerPrefs.Save();
 
         SyncRecord();

@@ -15,7 +15,7 @@ public class WindMinusScript : MonoBehaviour
     {
         if (LevelSettings.instance.customWindSpeed > 0)
         {
-            LevelSettings.instance.customWindSpeed -= .01f;
+            LevelSettings.instance.customWindSpeed = Mathf.Max(0, LevelSettings.instance.customWindSpeed - .01f);
         }
 
         speedLabel.text = (LevelSettings.instance.customWindSpeed * 500).ToString("00") + " mph";

@@ -102,6 +102,22 @@ public class OnlineJobsTests : HostTest, IDisposable
 		WinLossManager.instance.AddTCWin();
 		Until(() => PlayerPrefs.GetInt("multi_tc_wins") == 4);
 		Assert.Equal("none", PlayerPrefs.GetString("scoreToSync"));
+		// with the server out of reach: both results wait for the next sync, and so does a device's first full upload
+		string url = URLManager.baseURL, down = "http://127.0.0.1:" + FreePort() + "/";
+		URLManager.baseURL = down;
+		WinLossManager.instance.AddTCWin();
+		WinLossManager.instance.AddTCLoss();
+		URLManager.baseURL = url;
+		WinLossManager.instance.CheckSavedSync();
+		Until(() => PlayerPrefs.GetInt("multi_tc_wins") == 5 && PlayerPrefs.GetInt("multi_tc_losses") == 2);
+		URLManager.baseURL = down;
+		PlayerPrefs.SetInt("IsLatestVersion", 0);
+		WinLossManager.instance.CheckSavedSync();
+		Until(() => output.ToString().Split("Error Syncing Scores").Length == 4);
+		Assert.Equal(0, PlayerPrefs.GetInt("IsLatestVersion"));
+		URLManager.baseURL = url;
+		WinLossManager.instance.CheckSavedSync();
+		Until(() => PlayerPrefs.GetInt("IsLatestVersion") == 1);
 		// coins and clothing: uploaded by ItemSyncManager when the main panel opened
 		Until(() => PlayerPrefs.HasKey("unsynced_coins"));
 		string stats = Post("sync-stats.php", "user_id=" + PlayerPrefs.GetInt("user_id"));
@@ -110,6 +126,10 @@ public class OnlineJobsTests : HostTest, IDisposable
 
 		Run("click Logout");
 		Assert.Equal(-1, PlayerPrefs.GetInt("user_id"));
+		URLManager.baseURL = down;
+		Run("type LoginPanel/Username carl", "type LoginPanel/Password secret1", "click Login");
+		Alert("[alert] Error: Could not reach the server. [Okay]");
+		URLManager.baseURL = url;
 		Run("type LoginPanel/Username carl", "type LoginPanel/Password wrong99", "click Login");
 		Alert("[alert] Error: Username or password is incorrect. [Okay]");
 		Run("type LoginPanel/Password secret1", "click Login");
@@ -127,6 +147,12 @@ public class OnlineJobsTests : HostTest, IDisposable
 	{
 		Start();
 		Go("Leaderboard");
+		string url = URLManager.baseURL;
+		URLManager.baseURL = "http://127.0.0.1:" + FreePort() + "/";
+		Run("click LoginPanel/Facebook");
+		Alert("[alert] Error: Error Creating User. [Okay]");
+		Assert.True(Active("LoginPanel"));
+		URLManager.baseURL = url;
 		Run("click LoginPanel/Facebook");
 		Until(() => PlayerPrefs.GetInt("user_id") > 0);
 		int id = PlayerPrefs.GetInt("user_id");
@@ -140,6 +166,16 @@ public class OnlineJobsTests : HostTest, IDisposable
 		Assert.Contains("[facebook] POST /me/objects/", output.ToString());
 		Assert.Contains("[alert] Success: You liked your score on Facebook. [Okay]", output.ToString());
 		Run("alert Okay");
+		// a player who grants no email is logged in all the same
+		string userFile = Facebook.FacebookSettings.UserFile;
+		Facebook.FacebookSettings.UserFile = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");
+		File.WriteAllText(Facebook.FacebookSettings.UserFile, "{\"id\":\"100000000000009\",\"name\":\"Pat Quiet\",\"first_name\":\"Pat\",\"last_name\":\"Quiet\",\"friends\":[]}");
+		try
+		{
+			Run("click Logout", "click LoginPanel/Facebook");
+			Until(() => PlayerPrefs.GetString("username") == "Pat Quiet" && Active("MainPanel"));
+		}
+		finally { Facebook.FacebookSettings.UserFile = userFile; }
 		Assert.DoesNotContain("[error]", output.ToString());
 	}
 
@@ -209,6 +245,16 @@ public class OnlineJobsTests : HostTest, IDisposable
 		Assert.Contains("[facebook] app invite: ", output.ToString());
 		Run("click FriendsTab");
 		Until(() => Active(Row) && Text(Row) == "Alex Player W:0 L:0");
+		// a friends upload that fails is made again at the next Facebook session
+		FB.Logout();
+		ShowFriendList.fbFriends = null;
+		PlayerPrefs.SetInt("HasSyncedWithFacebook", 0);
+		URLManager.baseURL = "http://127.0.0.1:" + FreePort() + "/";
+		FB.Login("email", null);
+		Until(() => ShowFriendList.fbFriends != null);
+		Thread.Sleep(500);
+		Run("wait 0.1");
+		Assert.Equal(0, PlayerPrefs.GetInt("HasSyncedWithFacebook"));
 		Assert.DoesNotContain("[error]", output.ToString());
 	}
 

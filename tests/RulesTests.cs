@@ -2,6 +2,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Security.Cryptography;
@@ -233,6 +234,17 @@ public class LevelDataTests : GameTest
 		Assert.Equal(sent[1], back[1]);
 		for (int i = 0; i < obstacles.Length; i++)
 			Assert.Equal(obstacles[i], LevelSettings.obstaclePosns[i].Take(obstacles[i].Length));
+		// a device whose locale writes decimal commas reads and sends the same data
+		CultureInfo culture = CultureInfo.CurrentCulture, comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+		comma.NumberFormat.NumberDecimalSeparator = ",";
+		comma.NumberFormat.NumberGroupSeparator = ".";
+		CultureInfo.CurrentCulture = comma;
+		try
+		{
+			LevelSettings.loadFromString(data);
+			Assert.StartsWith(sent[0] + "&" + sent[1] + "&", LevelSettings.getDataString());
+		}
+		finally { CultureInfo.CurrentCulture = culture; }
 	}
 }
 

@@ -219,7 +219,9 @@ public class MenuJobsTests : HostTest
 		Run("click Continue");
 		Assert.False(Find("TermsOfService").activeInHierarchy);
 
-		// notifications: at most one alert per 10 s; the saved push message is scheduled for tomorrow
+		// notifications: at most one alert per 10 s (the clock of the last one starts fresh, as in a new game);
+		// the saved push message is scheduled for tomorrow
+		typeof(MasterNotificationSystem).GetField("timeOfLastPopup", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0f);
 		Run("wait 11");
 		MasterNotificationSystem.RequestToShowNotification("Multiplayer", "Opponent has left the game.", "Okay");
 		MasterNotificationSystem.RequestToShowNotification("Multiplayer", "You have left the game.", "Okay");

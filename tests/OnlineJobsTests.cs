@@ -15,6 +15,7 @@ public class OnlineJobsTests : HostTest, IDisposable
 	readonly WebServer server = new WebServer();
 	readonly Relay relay = new Relay();
 	readonly string relaySetting = Environment.GetEnvironmentVariable("PHOTON_RELAY");
+	readonly string unreachable; // a web server address nothing answers
 
 	public OnlineJobsTests()
 	{
@@ -22,6 +23,7 @@ public class OnlineJobsTests : HostTest, IDisposable
 		URLManager.baseURL = server.BaseUrl;
 		relay.Start(0);
 		Environment.SetEnvironmentVariable("PHOTON_RELAY", "127.0.0.1:" + relay.Port);
+		unreachable = "http://127.0.0.1:" + FreePort() + "/";
 		MultiplayerMGR.instance = null;
 		PushNotificationManager.textLoaded = true;
 		ShowFriendList.fbFriends = null;
@@ -103,19 +105,18 @@ public class OnlineJobsTests : HostTest, IDisposable
 		Until(() => PlayerPrefs.GetInt("multi_tc_wins") == 4);
 		Assert.Equal("none", PlayerPrefs.GetString("scoreToSync"));
 		// with the server out of reach: both results wait for the next sync, and so does a device's first full upload
-		string url = URLManager.baseURL, down = "http://127.0.0.1:" + FreePort() + "/";
-		URLManager.baseURL = down;
+		URLManager.baseURL = unreachable;
 		WinLossManager.instance.AddTCWin();
 		WinLossManager.instance.AddTCLoss();
-		URLManager.baseURL = url;
+		URLManager.baseURL = server.BaseUrl;
 		WinLossManager.instance.CheckSavedSync();
 		Until(() => PlayerPrefs.GetInt("multi_tc_wins") == 5 && PlayerPrefs.GetInt("multi_tc_losses") == 2);
-		URLManager.baseURL = down;
+		URLManager.baseURL = unreachable;
 		PlayerPrefs.SetInt("IsLatestVersion", 0);
 		WinLossManager.instance.CheckSavedSync();
 		Until(() => output.ToString().Split("Error Syncing Scores").Length == 4);
 		Assert.Equal(0, PlayerPrefs.GetInt("IsLatestVersion"));
-		URLManager.baseURL = url;
+		URLManager.baseURL = server.BaseUrl;
 		WinLossManager.instance.CheckSavedSync();
 		Until(() => PlayerPrefs.GetInt("IsLatestVersion") == 1);
 		// coins and clothing: uploaded by ItemSyncManager when the main panel opened
@@ -126,10 +127,10 @@ public class OnlineJobsTests : HostTest, IDisposable
 
 		Run("click Logout");
 		Assert.Equal(-1, PlayerPrefs.GetInt("user_id"));
-		URLManager.baseURL = down;
+		URLManager.baseURL = unreachable;
 		Run("type LoginPanel/Username carl", "type LoginPanel/Password secret1", "click Login");
 		Alert("[alert] Error: Could not reach the server. [Okay]");
-		URLManager.baseURL = url;
+		URLManager.baseURL = server.BaseUrl;
 		Run("type LoginPanel/Username carl", "type LoginPanel/Password wrong99", "click Login");
 		Alert("[alert] Error: Username or password is incorrect. [Okay]");
 		Run("type LoginPanel/Password secret1", "click Login");
@@ -147,12 +148,11 @@ public class OnlineJobsTests : HostTest, IDisposable
 	{
 		Start();
 		Go("Leaderboard");
-		string url = URLManager.baseURL;
-		URLManager.baseURL = "http://127.0.0.1:" + FreePort() + "/";
+		URLManager.baseURL = unreachable;
 		Run("click LoginPanel/Facebook");
 		Alert("[alert] Error: Error Creating User. [Okay]");
 		Assert.True(Active("LoginPanel"));
-		URLManager.baseURL = url;
+		URLManager.baseURL = server.BaseUrl;
 		Run("click LoginPanel/Facebook");
 		Until(() => PlayerPrefs.GetInt("user_id") > 0);
 		int id = PlayerPrefs.GetInt("user_id");
@@ -249,7 +249,7 @@ public class OnlineJobsTests : HostTest, IDisposable
 		FB.Logout();
 		ShowFriendList.fbFriends = null;
 		PlayerPrefs.SetInt("HasSyncedWithFacebook", 0);
-		URLManager.baseURL = "http://127.0.0.1:" + FreePort() + "/";
+		URLManager.baseURL = unreachable;
 		FB.Login("email", null);
 		Until(() => ShowFriendList.fbFriends != null);
 		Thread.Sleep(500);

@@ -4,6 +4,7 @@ using System.Collections;
 public class WinLossManager : MonoBehaviour {
 
 	public static WinLossManager instance;
+	bool syncing, syncAgain; // one sync of the pending results at a time: a call meanwhile syncs again after it
 
 	void Awake() {
 		instance = this;
@@ -39,12 +40,13 @@ public class WinLossManager : MonoBehaviour {
 
                 theForm.AddField("multi_classic_wins", PlayerPrefs.GetInt("multi_classic_wins", 0));
                 theForm.AddField("multi_classic_losses", PlayerPrefs.GetInt("multi_classic_losses", 0));
-				StartCoroutine( DoSync(url,theForm,true) );
+				StartCoroutine( DoSync(url,theForm,true,"none") );
 			}
 		}
 	}
 
     void SyncRecord() {
+		if (syncing) { syncAgain = true; return; }
 		if (MultiplayerMGR.HasInternet()) {
 			string username = PlayerPrefs.GetString("username", string.Empty);
 			if ( username != string.Empty) {
@@ -52,18 +54,20 @@ public class WinLossManager : MonoBehaviour {
 
 				WWWForm theForm = new WWWForm();
 				theForm.AddField("username",username);
+                string sent = PlayerPrefs.GetString("scoreToSync", "none");
                 Hashtable counts = new Hashtable(); // each result recorded since the last sync
-                foreach (string key in PlayerPrefs.GetString("scoreToSync", "none").Split(','))
+                foreach (string key in sent.Split(','))
                     counts[key] = (counts.ContainsKey(key) ? (int)counts[key] : 0) + 1;
                 foreach (DictionaryEntry count in counts)
                     theForm.AddField((string)count.Key, (int)count.Value);
 
-				StartCoroutine( DoSync(url,theForm,false) );
+				syncing = true;
+				StartCoroutine( DoSync(url,theForm,false,sent) );
 			}
 		}
     }
 
-	IEnumerator DoSync(string url, WWWForm form, bool savedData){	
+	IEnumerator DoSync(string url, WWWForm form, bool savedData, string sent){	
 		WWW w = new WWW(url, form);
 		yield return w;
 		if(w != null){
@@ -71,7 +75,10 @@ public class WinLossManager : MonoBehaviour {
 				Debug.Log("Error Syncing Scores" + w.error);
 			}
 			else {
-				PlayerPrefs.SetString("scoreToSync", "none");
+				if (sent != "none") { // only the results this sync sent leave the pending list
+					string rest = PlayerPrefs.GetString("scoreToSync", "none").Substring(sent.Length);
+					PlayerPrefs.SetString("scoreToSync", rest == "" ? "none" : rest.Substring(1));
+				}
 				if (savedData) PlayerPrefs.SetInt("IsLatestVersion", 1); // the saved totals are on the server now
 				Hashtable scoreData = w.text.hashtableFromJson();
 				if (scoreData != null && scoreData.ContainsKey("ranked_wins")) {
@@ -85,6 +92,10 @@ public class WinLossManager : MonoBehaviour {
 					PlayerPrefs.Save();
 				}
 			}
+		}
+		if (!savedData) {
+			syncing = false;
+			if (syncAgain) { syncAgain = false; SyncRecord(); }
 		}
 	}
 

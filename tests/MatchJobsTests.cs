@@ -102,16 +102,16 @@ public sealed class MatchJobsTests : IDisposable
 		}
 	}
 
-	/// <summary>Waits until the server holds one of this counter for the player. (The game syncs a result with two
+	/// <summary>Waits until the server holds count of this counter for the player. (The game syncs a result with two
 	/// requests at once, so which answer lands last in the player's prefs is a race.)</summary>
-	void Recorded(string user, string counter)
+	void Recorded(string user, string counter, int count = 1)
 	{
-		string record = "";
-		for (int i = 0; i < 100 && !record.Contains("\"" + counter + "\":\"1\""); i++, Thread.Sleep(50))
+		string record = "", held = "\"" + counter + "\":\"" + count + "\"";
+		for (int i = 0; i < 100 && !record.Contains(held); i++, Thread.Sleep(50))
 			using (var client = new System.Net.Http.HttpClient())
 				record = client.PostAsync(web.BaseUrl + "sync-scores.php", new System.Net.Http.FormUrlEncodedContent(
 					new Dictionary<string, string> { { "username", user } })).Result.Content.ReadAsStringAsync().Result;
-		Assert.Contains("\"" + counter + "\":\"1\"", record);
+		Assert.Contains(held, record);
 	}
 
 	/// <summary>A new player: registers and logs in on the Multiplayer screen, leaves for the main menu and comes
@@ -235,6 +235,9 @@ public sealed class MatchJobsTests : IDisposable
 		Assert.Equal(a.Show("netEndScore").Split('"')[1], b.Show("OppScore").Split('"')[1]);
 		Recorded("alice", "multi_tc_wins");
 		Recorded("bob", "multi_tc_losses");
+		// Each decided match counts once in the ranked totals.
+		Recorded("alice", "ranked_wins", 2);
+		Recorded("bob", "ranked_losses", 2);
 		// Alice quits: bob is told and goes back to the lobby.
 		a.Sees("click NetworkGameOver/Quit", "clicked");
 		b.Expect("[alert] Multiplayer: Opponent has left the game.");

@@ -114,7 +114,7 @@ public class OnlineJobsTests : HostTest, IDisposable
 		URLManager.baseURL = unreachable;
 		PlayerPrefs.SetInt("IsLatestVersion", 0);
 		WinLossManager.instance.CheckSavedSync();
-		Until(() => output.ToString().Split("Error Syncing Scores").Length == 4);
+		Until(() => output.ToString().Split("Error Syncing Scores").Length == 3);
 		Assert.Equal(0, PlayerPrefs.GetInt("IsLatestVersion"));
 		URLManager.baseURL = server.BaseUrl;
 		WinLossManager.instance.CheckSavedSync();

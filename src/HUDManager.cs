@@ -199,7 +199,7 @@ public class HUDManager : MonoBehaviour  {
         if(MultiplayerMGR.instance.inGame) {
             NGUITools.SetActive(scoreHolder, false);
             NGUITools.SetActive(multiHolder, true);
-            if(MultiplayerMGR.instance.mode == 1) {
+            if(MultiplayerMGR.instance.mode == MultiplayerMGR.NETWORK) {
                 highscoreLabel.text = GetWord(MultiplayerMGR.instance.opponentScore);
                 scoreLabel.text = "" + GetWord(ScoreManager.score);
                 timeLabel.text = string.Empty;

@@ -17,7 +17,7 @@ public class LoadingPanel : MonoBehaviour
     void Update()
     {
 		if (!hidden) {
-			if (MultiplayerMGR.instance.inGame && MultiplayerMGR.instance.mode == 1) {
+			if (MultiplayerMGR.instance.inGame && MultiplayerMGR.instance.mode == MultiplayerMGR.NETWORK) {
 				if (pucks == null || pucks.Length < 2) {
 					pucks = GameObject.FindGameObjectsWithTag("Puck");
 				} else {

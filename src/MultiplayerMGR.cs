@@ -421,8 +421,8 @@ public class MultiplayerMGR : Photon.MonoBehaviour
 		Debug.Log("getLoadLevel");
 		
 		opponentPlayAgain = false;
-		myTurn = host || instance.mode != 1;
-		Debug.Log("Host is " + host + ". Mode is " + (instance.mode != 1) + ". Setting turn to " + myTurn);
+		myTurn = host || instance.mode != NETWORK;
+		Debug.Log("Host is " + host + ". Mode is " + (instance.mode != NETWORK) + ". Setting turn to " + myTurn);
 		if(!host)
 		{
 			LevelSettings.loadFromString(levelData);
@@ -485,7 +485,7 @@ public class MultiplayerMGR : Photon.MonoBehaviour
 	public void getShotOver(int score, bool celly, PhotonMessageInfo info)
 	{
 		opponentScore = score;
-		if(instance.mode == 1) ScoreManager.showCelly = celly;
+		if(instance.mode == NETWORK) ScoreManager.showCelly = celly;
 		gotShot = true;
 	}
 	

@@ -73,7 +73,7 @@ public class NewPlayerControl : MonoBehaviour {
 		
 		photonView = GetComponent<PhotonView>();
 		
-		if(MultiplayerMGR.instance.inGame && MultiplayerMGR.instance.mode == 1 && !photonView.isMine) {
+		if(MultiplayerMGR.instance.inGame && MultiplayerMGR.instance.mode == MultiplayerMGR.NETWORK && !photonView.isMine) {
 			StartCoroutine(UpdateModelWithCode(MultiplayerMGR.instance.oppCode));
 		} else {
 			StartCoroutine(UpdateModelWithPlayerPrefs());
@@ -96,7 +96,7 @@ public class NewPlayerControl : MonoBehaviour {
 	}
 	
 	public void Celly() { 
-		if (MultiplayerMGR.instance.inGame && MultiplayerMGR.instance.myTurn && MultiplayerMGR.instance.mode == 1) {
+		if (MultiplayerMGR.instance.inGame && MultiplayerMGR.instance.myTurn && MultiplayerMGR.instance.mode == MultiplayerMGR.NETWORK) {
 			photonView.RPC("setCelly", PhotonTargets.Others);
 		}
 		StartCoroutine(PlayCelly());
@@ -144,7 +144,7 @@ public class NewPlayerControl : MonoBehaviour {
 	[PunRPC]
 	public void DangleRight() {
 		
-		if(MultiplayerMGR.instance.inGame && MultiplayerMGR.instance.myTurn && MultiplayerMGR.instance.mode == 1) {
+		if(MultiplayerMGR.instance.inGame && MultiplayerMGR.instance.myTurn && MultiplayerMGR.instance.mode == MultiplayerMGR.NETWORK) {
 			photonView.RPC("DangleRight", PhotonTargets.Others);
 		}
 		
@@ -154,7 +154,7 @@ public class NewPlayerControl : MonoBehaviour {
 	
 	[PunRPC]
 	public void DangleLeft() {
-		if(MultiplayerMGR.instance.inGame && MultiplayerMGR.instance.myTurn && MultiplayerMGR.instance.mode == 1) {
+		if(MultiplayerMGR.instance.inGame && MultiplayerMGR.instance.myTurn && MultiplayerMGR.instance.mode == MultiplayerMGR.NETWORK) {
 			photonView.RPC("DangleLeft", PhotonTargets.Others);
 		}
 		
@@ -178,7 +178,7 @@ public class NewPlayerControl : MonoBehaviour {
 			}
 		}
 		
-		if(MultiplayerMGR.instance.inGame && MultiplayerMGR.instance.mode == 1) {
+		if(MultiplayerMGR.instance.inGame && MultiplayerMGR.instance.mode == MultiplayerMGR.NETWORK) {
 			if(!photonView.isMine) {
 				if(MultiplayerMGR.instance.myTurn) { 
 					Hide();

@@ -80,7 +80,7 @@ public class ScoreManager : MonoBehaviour {
 		shots++;
 		
 		//Multiplayer Mode
-		if(MultiplayerMGR.instance.inGame && MultiplayerMGR.instance.mode == 1)
+		if(MultiplayerMGR.instance.inGame && MultiplayerMGR.instance.mode == MultiplayerMGR.NETWORK)
 		{
 			score = shotsMade;
 		}

@@ -39,7 +39,7 @@ public class TimeManager : MonoBehaviour {
 			if (puckObject != null) {
 				puck = puckObject.GetComponent<PuckControl>();
 			}
-			noTime = (PlayerPrefs.GetInt("NoTime") == 1 && !MultiplayerMGR.instance.inGame) || (MultiplayerMGR.instance.inGame && MultiplayerMGR.instance.mode == 1);
+			noTime = (PlayerPrefs.GetInt("NoTime") == 1 && !MultiplayerMGR.instance.inGame) || (MultiplayerMGR.instance.inGame && MultiplayerMGR.instance.mode == MultiplayerMGR.NETWORK);
 			if (noTime) {
 				startTime = 0;
 				timeRemaining = 0;

@@ -80,8 +80,7 @@ public class FacebookLoginManager : Singleton<FacebookLoginManager>
         if (response.Error == null && response.Text != null)
         {
             Debug.Log("Facebook Call\n" + response.Text);
-            object test = Prime31.Json.decode(response.Text);
-            Dictionary<string, object> fb = (Dictionary<string, object>)test;
+            Dictionary<string, object> fb = (Dictionary<string, object>)Prime31.Json.decode(response.Text);
 
             email = fb.ContainsKey("email") ? fb["email"].ToString() : string.Empty;
             facebookId = fb["id"].ToString();
@@ -145,8 +144,7 @@ public class FacebookLoginManager : Singleton<FacebookLoginManager>
             Debug.Log("Got result: " + result + " and the text is " + result.Text);
 
 
-            object test = Prime31.Json.jsonDecode(result.Text);
-            Dictionary<string, object> dict = (Dictionary<string, object>)test;
+            Dictionary<string, object> dict = (Dictionary<string, object>)Prime31.Json.jsonDecode(result.Text);
             string scoreId = (string)dict["id"];
 
             Dictionary<string, string> likeDict = new Dictionary<string, string>();

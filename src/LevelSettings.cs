@@ -110,9 +110,8 @@ public class LevelSettings : MonoBehaviour {
 			}
 			turnCount++;
 			settingNumber++;
-			int settingNum = 0;
 			if(settingNumber >= goalPosns.Length)
-				settingNumber = settingNum;
+				settingNumber = 0;
 		} else {
 			if(basket) {
 				netScript.Hide();

@@ -203,7 +203,7 @@ public class PuckControl : MonoBehaviour
             transform.localRotation = player.puck_node.localRotation;
             transform.localScale = new Vector3(0.463f,0.463f,0.463f);
 
-			GameObject camRef = (GameObject)GameObject.FindGameObjectWithTag("FollowCamera");
+			GameObject camRef = GameObject.FindGameObjectWithTag("FollowCamera");
 			// The cameras and TimeManager are only looked up when a FollowCamera-tagged object
 			// exists.
 			if(camRef)
@@ -592,7 +592,7 @@ public class PuckControl : MonoBehaviour
                         // After the right dangle the puck returns to its resting pose on the node.
                         yield return new WaitForSeconds(.3f);
                         transform.localRotation = player.puck_node.localRotation;
-                        transform.localPosition = new Vector3(-.025f, -.025f, 0f);
+                        transform.localPosition = puckStartPos;
                     }
                 }
             }

@@ -63,7 +63,6 @@ public class ScoreManager : MonoBehaviour {
 				showCelly = true;
 				break;
 			default:
-				points = points;
 				showCelly= false;
 				break;
 		}
@@ -135,8 +134,6 @@ public class ScoreManager : MonoBehaviour {
 	public static bool Unlock()
 	{
 		bool unlockable = false;
-		string lastLevel = ScoreManager.lastLevel;
-		
 		switch(lastLevel)
 		{
 			case "Level1":

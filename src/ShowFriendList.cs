@@ -76,7 +76,7 @@ public class ShowFriendList : MonoBehaviour {
 	}
 
 	void UpdateBadges(){
-		GameObject badgeLabel = GameObject.FindGameObjectWithTag("RequestButtonLabel") as GameObject;
+		GameObject badgeLabel = GameObject.FindGameObjectWithTag("RequestButtonLabel");
 		if((dataTable != null) && (badgeLabel != null)){
 			int num = (dataTable["requests"] as ArrayList).Count;
 			UILabel label = badgeLabel.GetComponent<UILabel>();
@@ -303,7 +303,7 @@ public class ShowFriendList : MonoBehaviour {
 			GameObject.Find("SearchButton").GetComponent<SearchFriends>().list = searchList;
 
 			//Get Our Name So We Don't Show Ourselves
-			string myName = (string)PhotonNetwork.player.name;
+			string myName = PhotonNetwork.player.name;
 
 			//Loop Through List
 			int row = 0;

@@ -33,7 +33,7 @@ public class StoreTab : MonoBehaviour {
 		hatGrid = GameObject.Find("HatGrid");
 		stickGrid = GameObject.Find("StickGrid");
 		dragPanel = GameObject.Find ("DragPanel").GetComponent<UIDraggablePanel>();
-		sprite = gameObject.GetComponentInChildren<UISprite> () as UISprite;
+		sprite = gameObject.GetComponentInChildren<UISprite> ();
 		// Example: a sprite named "tab_inactive" gives "tab_active"; the tab's sprite is expected
 		// to start in its inactive form.
 		activeName = sprite.spriteName.Replace ("inactive", "active");

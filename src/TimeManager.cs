@@ -17,7 +17,7 @@ public class TimeManager : MonoBehaviour {
 
 	void Start() {
 		if (ProLevel.instance) {
-			ProLevel.instance.StageIncreased += new ProLevel.StageEvent(OnStageIncrease);
+			ProLevel.instance.StageIncreased += OnStageIncrease;
 		}
 	}
 

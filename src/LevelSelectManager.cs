@@ -133,10 +133,10 @@ public class LevelSelectManager : MonoBehaviour
         }
         else if (locking)
         {
-            BoxCollider powerup = button2.GetComponent<BoxCollider>();
-            if (powerup != null)
+            BoxCollider buttonCollider = button2.GetComponent<BoxCollider>();
+            if (buttonCollider != null)
             {
-                Destroy(powerup);
+                Destroy(buttonCollider);
             }
         }
 
@@ -147,10 +147,10 @@ public class LevelSelectManager : MonoBehaviour
         }
         else if (locking)
         {
-            BoxCollider powerup = button3.GetComponent<BoxCollider>();
-            if (powerup != null)
+            BoxCollider buttonCollider = button3.GetComponent<BoxCollider>();
+            if (buttonCollider != null)
             {
-                Destroy(powerup);
+                Destroy(buttonCollider);
             }
         }
 
@@ -161,10 +161,10 @@ public class LevelSelectManager : MonoBehaviour
         }
         else if (locking)
         {
-            BoxCollider powerup = button4.GetComponent<BoxCollider>();
-            if (powerup != null)
+            BoxCollider buttonCollider = button4.GetComponent<BoxCollider>();
+            if (buttonCollider != null)
             {
-                Destroy(powerup);
+                Destroy(buttonCollider);
             }
         }
 

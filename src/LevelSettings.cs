@@ -171,50 +171,50 @@ public class LevelSettings : MonoBehaviour {
 		obstaclePosns = new Vector3[50][];
 		float xOffSet = 0;
 		float xMaxGoalOffSet = 0;
-		float xMinGoalOffSet = 0;
 		float zMinGoalOffSet = 0;
+		float zMaxGoalOffSet = 0;
 		string[] obstaclesInLevel = new string[]{};
 		float oppositeGoalX = -98.0947f;
 		float oppositeGoalZ = -70.60333f;
 		switch(MultiplayerMGR.instance.level) {
 		case "Level1":
 			xMaxGoalOffSet = 5;
-			xMinGoalOffSet = 10;
-			zMinGoalOffSet = 30;
+			zMinGoalOffSet = 10;
+			zMaxGoalOffSet = 30;
 			xOffSet = 0;
 			obstaclesInLevel = new string[]{};
 			break;
 		case "Level2":
 			xMaxGoalOffSet = 5;
-			xMinGoalOffSet = 15;
-			zMinGoalOffSet = 35;
+			zMinGoalOffSet = 15;
+			zMaxGoalOffSet = 35;
 			xOffSet = 0f;
 			obstaclesInLevel = new string[]{};
 			break;
 		case "Level3":
 			xMaxGoalOffSet = 5;
-			xMinGoalOffSet = 15;
-			zMinGoalOffSet = 38;
+			zMinGoalOffSet = 15;
+			zMaxGoalOffSet = 38;
 			obstaclesInLevel = new string[]{"GoalieA", "SnowHill", "SnowmanA"};
 			break;
 		case "Level4":
 			xMaxGoalOffSet = 5;
-			xMinGoalOffSet = 25;
-			zMinGoalOffSet = 60;
+			zMinGoalOffSet = 25;
+			zMaxGoalOffSet = 60;
 			xOffSet = .05f;
 			obstaclesInLevel = new string[]{"Buoy"};
 			break;
 		case "Level5":
 			xMaxGoalOffSet = 4;
-			xMinGoalOffSet = 20;
-			zMinGoalOffSet = 60;
+			zMinGoalOffSet = 20;
+			zMaxGoalOffSet = 60;
 			xOffSet = .14f;
 			obstaclesInLevel = new string[]{"GoalieA", "GoalieB", "SnowHill", "SnowmanA", "SnowmanB"};
 			break;
 		case "ProLevel1":
 			xMaxGoalOffSet = 4;
-			xMinGoalOffSet = 10;
-			zMinGoalOffSet = 25;
+			zMinGoalOffSet = 10;
+			zMaxGoalOffSet = 25;
 			xOffSet = 0;
 			obstaclesInLevel = new string[]{"Bear", "Fish"};
 			break;
@@ -222,7 +222,7 @@ public class LevelSettings : MonoBehaviour {
 		Array.Sort(obstaclesInLevel, (a, b) => a.CompareTo(b));
 		for(int i = 0; i < 50; i++) {
 			Vector3[] currentObstacles = new Vector3[obstaclesInLevel.Length];
-			Vector3 goalPosn = new Vector3(oppositeGoalX + UnityEngine.Random.Range(-xMaxGoalOffSet, xMaxGoalOffSet), 0.1911247f, oppositeGoalZ + Random.Range(xMinGoalOffSet, zMinGoalOffSet));
+			Vector3 goalPosn = new Vector3(oppositeGoalX + UnityEngine.Random.Range(-xMaxGoalOffSet, xMaxGoalOffSet), 0.1911247f, oppositeGoalZ + Random.Range(zMinGoalOffSet, zMaxGoalOffSet));
 			goalPosns[i] = goalPosn;
 			int direction = Random.Range(0,2) == 1 ? -1 : 1;
 			float wind = direction * Random.Range(0, xOffSet);
@@ -231,47 +231,47 @@ public class LevelSettings : MonoBehaviour {
 			verticalWinds[i] = wind;
 			for(int j = 0; j < obstaclesInLevel.Length; j++) {
 				string obstacleName = obstaclesInLevel[j];
-				Vector3 powerup = Vector3.zero;
+				Vector3 obstaclePosn = Vector3.zero;
 				float middleX = (oppositeGoalX + goalPosn.x) / 2;
 				switch(obstacleName) {
 				case "SnowHill":
-					powerup = new Vector3(goalPosn.x + UnityEngine.Random.Range(-0.2f, 0.2f), 0.2272499f, UnityEngine.Random.Range(goalPosn.z - 0.5f, goalPosn.z - 1));
+					obstaclePosn = new Vector3(goalPosn.x + UnityEngine.Random.Range(-0.2f, 0.2f), 0.2272499f, UnityEngine.Random.Range(goalPosn.z - 0.5f, goalPosn.z - 1));
 					if(Random.Range(0, 5) != 0) {
-						powerup = new Vector3(-300f, powerup.y, -300f);
+						obstaclePosn = new Vector3(-300f, obstaclePosn.y, -300f);
 					}
 					break;
 				case "GoalieA":
-					powerup = new Vector3(goalPosn.x + UnityEngine.Random.Range(.5f, 1f), 0.2110394f, UnityEngine.Random.Range(goalPosn.z - 1, goalPosn.z - 2));//GoalieA is to the right of X position goalie
+					obstaclePosn = new Vector3(goalPosn.x + UnityEngine.Random.Range(.5f, 1f), 0.2110394f, UnityEngine.Random.Range(goalPosn.z - 1, goalPosn.z - 2));//GoalieA is to the right of X position goalie
 					if(Random.Range(0, 3) != 0) {
-						powerup = new Vector3(-300f, powerup.y, -300f);
+						obstaclePosn = new Vector3(-300f, obstaclePosn.y, -300f);
 					}
 					break;
 				case "GoalieB":
-					powerup = new Vector3(goalPosn.x + UnityEngine.Random.Range(-1, -0.5f), 0.2115335f, UnityEngine.Random.Range(goalPosn.z - 3, goalPosn.z - 5));
+					obstaclePosn = new Vector3(goalPosn.x + UnityEngine.Random.Range(-1, -0.5f), 0.2115335f, UnityEngine.Random.Range(goalPosn.z - 3, goalPosn.z - 5));
 					if(Random.Range(0, 2) != 0) {
-						powerup = new Vector3(-300f, powerup.y, -300f);
+						obstaclePosn = new Vector3(-300f, obstaclePosn.y, -300f);
 					}
 					break;
 				case "Buoy":
-					powerup = new Vector3(middleX + (middleX < goalPosn.x ? Random.Range(0, 2) : -Random.Range(0, 2)), 0.3465362f, UnityEngine.Random.Range(oppositeGoalZ + 20, goalPosn.z - 20));
+					obstaclePosn = new Vector3(middleX + (middleX < goalPosn.x ? Random.Range(0, 2) : -Random.Range(0, 2)), 0.3465362f, UnityEngine.Random.Range(oppositeGoalZ + 20, goalPosn.z - 20));
 					if(Random.Range(0, 4) != 0) {
-						powerup = new Vector3(-300f, powerup.y, -300f);
+						obstaclePosn = new Vector3(-300f, obstaclePosn.y, -300f);
 					}
 					break;
 				case "SnowmanA":
-					powerup = new Vector3(middleX + (middleX < goalPosn.x ? Random.Range(0, 2) : -Random.Range(0, 2)), 0.2150865f, UnityEngine.Random.Range(oppositeGoalZ + 10, oppositeGoalZ + 15));
+					obstaclePosn = new Vector3(middleX + (middleX < goalPosn.x ? Random.Range(0, 2) : -Random.Range(0, 2)), 0.2150865f, UnityEngine.Random.Range(oppositeGoalZ + 10, oppositeGoalZ + 15));
 					if(Random.Range(0, 3) != 0) {
-						powerup = new Vector3(-300f, powerup.y, -300f);
+						obstaclePosn = new Vector3(-300f, obstaclePosn.y, -300f);
 					}
 					break;
 				case "SnowmanB":
-					powerup = new Vector3(middleX + (middleX < goalPosn.x ? Random.Range(0, 2) : -Random.Range(0, 2)), 0.2102304f, UnityEngine.Random.Range(oppositeGoalZ + 16, oppositeGoalZ + 20));
+					obstaclePosn = new Vector3(middleX + (middleX < goalPosn.x ? Random.Range(0, 2) : -Random.Range(0, 2)), 0.2102304f, UnityEngine.Random.Range(oppositeGoalZ + 16, oppositeGoalZ + 20));
 					if(Random.Range(0, 2) != 0) {
-						powerup = new Vector3(-300f, powerup.y, -300f);
+						obstaclePosn = new Vector3(-300f, obstaclePosn.y, -300f);
 					}
 					break;
 				}
-				currentObstacles[j] = powerup;
+				currentObstacles[j] = obstaclePosn;
 			}
 			obstaclePosns[i] = currentObstacles;
 		}

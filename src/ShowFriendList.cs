@@ -78,12 +78,12 @@ public class ShowFriendList : MonoBehaviour {
 	void UpdateBadges(){
 		GameObject badgeLabel = GameObject.FindGameObjectWithTag("RequestButtonLabel");
 		if((dataTable != null) && (badgeLabel != null)){
-			int num = (dataTable["requests"] as ArrayList).Count;
+			int requestCount = (dataTable["requests"] as ArrayList).Count;
 			UILabel label = badgeLabel.GetComponent<UILabel>();
-			label.text = "Requests (" + num + ")";
+			label.text = "Requests (" + requestCount + ")";
 
 			TweenColor flashingTween = badgeLabel.transform.parent.GetComponent<TweenColor>();
-			if(num > 0){
+			if(requestCount > 0){
 				flashingTween.enabled = true;
 			}else{
 				flashingTween.enabled = false;

@@ -98,7 +98,7 @@ public class StoreButton : MonoBehaviour {
             }
 
 			storeManager.playLoading();
-            int index = -1;
+            int previousIndex = -1;
             if (category == "player_tshirt_style")
             {
                 PlayerPrefs.SetInt("player_shirt_type", 0);
@@ -112,10 +112,10 @@ public class StoreButton : MonoBehaviour {
             }
 
             else {
-                index = PlayerPrefs.GetInt(category);
+                previousIndex = PlayerPrefs.GetInt(category);
                 PlayerPrefs.SetInt(category, this.index);
             }
-            if (index != this.index) 
+            if (previousIndex != this.index) 
             {
                 StartCoroutine(UpdatePlayer());
             }

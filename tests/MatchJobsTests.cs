@@ -102,8 +102,8 @@ public sealed class MatchJobsTests : IDisposable
 		}
 	}
 
-	/// <summary>Waits until the server holds count of this counter for the player. (The game syncs a result with two
-	/// requests at once, so which answer lands last in the player's prefs is a race.)</summary>
+	/// <summary>Waits until the server holds count of this counter for the player. (The game syncs a game over's two
+	/// results one request after the other, a while after the game over shows.)</summary>
 	void Recorded(string user, string counter, int count = 1)
 	{
 		string record = "", held = "\"" + counter + "\":\"" + count + "\"";
